@@ -1,0 +1,22 @@
+// Stand-in for TextMesh Pro's TMP_Text and TextMeshProUGUI (the package is not available here).
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public abstract class TMP_Text : MaskableGraphic
+    {
+        public string text = string.Empty;
+        public TMP_FontAsset font;
+        public float fontSize = 36f;
+
+        public float alpha
+        {
+            get { return color.a; }
+            set { color.a = value; }
+        }
+    }
+
+    public class TextMeshProUGUI : TMP_Text
+    {
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for Unity UI's Selectable (the engine is not available here).
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable = true;
+    }
+}

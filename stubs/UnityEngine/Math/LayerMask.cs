@@ -1,0 +1,76 @@
+// Stand-in for Unity's LayerMask with this project's layer names (the engine is not available here).
+namespace UnityEngine
+{
+    public struct LayerMask
+    {
+        private static readonly string[] layerNames = BuildNames();
+
+        private int m_Mask;
+
+        private static string[] BuildNames()
+        {
+            string[] names = new string[32];
+            names[0] = "Default";
+            names[1] = "TransparentFX";
+            names[2] = "Ignore Raycast";
+            names[4] = "Water";
+            names[5] = "UI";
+            names[8] = "Share";
+            names[9] = "Popup";
+            return names;
+        }
+
+        public int value
+        {
+            get { return m_Mask; }
+            set { m_Mask = value; }
+        }
+
+        public static implicit operator int(LayerMask mask)
+        {
+            return mask.m_Mask;
+        }
+
+        public static implicit operator LayerMask(int intVal)
+        {
+            LayerMask mask = new LayerMask();
+            mask.m_Mask = intVal;
+            return mask;
+        }
+
+        public static int NameToLayer(string layerName)
+        {
+            for (int i = 0; i < layerNames.Length; i++)
+            {
+                if (layerNames[i] != null && layerNames[i] == layerName)
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
+        public static string LayerToName(int layer)
+        {
+            if (layer < 0 || layer >= layerNames.Length)
+            {
+                return "";
+            }
+            return layerNames[layer] ?? "";
+        }
+
+        public static int GetMask(params string[] layerNames)
+        {
+            int mask = 0;
+            foreach (string name in layerNames)
+            {
+                int layer = NameToLayer(name);
+                if (layer != -1)
+                {
+                    mask |= 1 << layer;
+                }
+            }
+            return mask;
+        }
+    }
+}

@@ -1,0 +1,170 @@
+// Stand-in for Unity's Animator (the engine is not available here).
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+    public struct AnimatorStateInfo
+    {
+        public int shortNameHash { get; private set; }
+        public int fullPathHash { get; private set; }
+        public float normalizedTime { get; private set; }
+        public float length { get; private set; }
+
+        internal AnimatorStateInfo(int shortNameHash, int fullPathHash, float normalizedTime, float length)
+        {
+            this.shortNameHash = shortNameHash;
+            this.fullPathHash = fullPathHash;
+            this.normalizedTime = normalizedTime;
+            this.length = length;
+        }
+
+        public bool IsName(string name)
+        {
+            int hash = Animator.StringToHash(name);
+            return hash == shortNameHash || hash == fullPathHash;
+        }
+    }
+
+    // No state machine: the state changes only through Play, and its time runs with speed.
+    public class Animator : Behaviour
+    {
+        private static readonly Dictionary<int, string> names = new Dictionary<int, string>();
+
+        public float speed = 1f;
+        private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        private readonly Dictionary<string, int> integers = new Dictionary<string, int>();
+        private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        private readonly Dictionary<string, float> lengths = new Dictionary<string, float>();
+        private string state = "";
+        private int stateHash;
+        private float normalizedTime;
+
+        public string CurrentState
+        {
+            get { return state; }
+        }
+
+        public bool isInitialized
+        {
+            get { return gameObject.activeInHierarchy; }
+        }
+
+        // Unity hashes state and parameter names with CRC32.
+        public static int StringToHash(string name)
+        {
+            int hash = (int)Texture2D.Crc32(Encoding.UTF8.GetBytes(name));
+            names[hash] = name;
+            return hash;
+        }
+
+        public void SetStateLength(string stateName, float seconds)
+        {
+            lengths[stateName] = seconds;
+        }
+
+        private float StateLength()
+        {
+            float length;
+            return lengths.TryGetValue(state, out length) ? length : 1f;
+        }
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            Enter(StringToHash(stateName), normalizedTime);
+        }
+
+        // Hash 0 keeps the current state and only moves its time, as in Unity.
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            Enter(stateNameHash, normalizedTime);
+        }
+
+        private void Enter(int hash, float time)
+        {
+            bool sameState = hash == 0 || hash == stateHash;
+            if (hash != 0)
+            {
+                string name;
+                stateHash = hash;
+                state = names.TryGetValue(hash, out name) ? name : hash.ToString();
+            }
+            if (!float.IsNegativeInfinity(time))
+            {
+                normalizedTime = time;
+            }
+            else if (!sameState)
+            {
+                normalizedTime = 0f;
+            }
+        }
+
+        public void SetTime(double time)
+        {
+            normalizedTime = (float)(time / StateLength());
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo(stateHash, StringToHash("Base Layer." + state), normalizedTime, StateLength());
+        }
+
+        public void SetFloat(string name, float value)
+        {
+            floats[name] = value;
+        }
+
+        public float GetFloat(string name)
+        {
+            float value;
+            floats.TryGetValue(name, out value);
+            return value;
+        }
+
+        public void SetInteger(string name, int value)
+        {
+            integers[name] = value;
+        }
+
+        public int GetInteger(string name)
+        {
+            int value;
+            integers.TryGetValue(name, out value);
+            return value;
+        }
+
+        public void SetBool(string name, bool value)
+        {
+            bools[name] = value;
+        }
+
+        public bool GetBool(string name)
+        {
+            bool value;
+            bools.TryGetValue(name, out value);
+            return value;
+        }
+
+        // Without transitions to use them up, triggers stay set until reset.
+        public void SetTrigger(string name)
+        {
+            bools[name] = true;
+        }
+
+        public void ResetTrigger(string name)
+        {
+            bools[name] = false;
+        }
+
+        internal static void StepAll(float dt)
+        {
+            foreach (Animator animator in RenderSupport.Live<Animator>())
+            {
+                if (animator.enabled && animator.stateHash != 0)
+                {
+                    animator.normalizedTime += dt * animator.speed / animator.StateLength();
+                }
+            }
+        }
+    }
+}

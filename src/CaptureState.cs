@@ -38,7 +38,7 @@ public class CaptureState : MonoBehaviour
         gifCaptureCamera.rect = new Rect(0, 0, Screen.width, Screen.height);
     }
 
-    public void SetState(State state, Rect? cameraRect)
+    public void SetState(State state, Rect? cameraRect = null)
     {
         Camera currentCamera;
 
@@ -120,7 +120,7 @@ public class CaptureState : MonoBehaviour
         gifCaptureCamera.enabled = true;
     }
 
-    public Camera GetCaptureCamera(bool gifCamera)
+    public Camera GetCaptureCamera(bool gifCamera = false)
     {
         if (gifCamera)
         {

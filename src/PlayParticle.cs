@@ -16,7 +16,7 @@ public class PlayParticle : MonoBehaviour
 
 	/// <summary>
 	/// Indices below particles.Count play that system only if it is active; higher indices look up
-	/// the same index in pooledParticles. With 3 systems, index 3 needs pooled entry 3.
+	/// pooledParticles after the systems. With 3 systems, index 3 plays pooled entry 0.
 	/// </summary>
 	public void PlayParticleIndex (int particleIndex)
     {
@@ -27,9 +27,10 @@ public class PlayParticle : MonoBehaviour
                 particles[particleIndex].Play();
             }
         }
-        else if (particleIndex < pooledParticles.Count)
+        else if (particleIndex - particles.Count < pooledParticles.Count)
         {
-            PoolObject poolParticle = PoolManager.Instance.ActivateFromPool(PoolManager.ItemType.Effect, pooledParticles[particleIndex].name, pooledParticles[particleIndex].parent, pooledParticles[particleIndex].position);
+            PooledParticle pooled = pooledParticles[particleIndex - particles.Count];
+            PoolObject poolParticle = PoolManager.Instance.ActivateFromPool(PoolManager.ItemType.Effect, pooled.name, pooled.parent, pooled.position);
             poolParticle.transform.localScale = Vector3.one;
         }
 	}

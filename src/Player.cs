@@ -122,9 +122,9 @@ public class Player : MonoBehaviour {
 			if(skipToStep){
 				// The velocity points at the target, scaled by distance. The vertical part is
 				// clamped to 40–60, so the player always rises and never stalls near the target.
-				Vector2 dir = -(playerRigidbody.position - skipTarget) * Time.fixedDeltaTime * 100f;
-				dir.y = Mathf.Clamp(dir.y, 40f, 60f);
-				playerRigidbody.velocity = dir;
+				Vector2 skipDir = -(playerRigidbody.position - skipTarget) * Time.fixedDeltaTime * 100f;
+				skipDir.y = Mathf.Clamp(skipDir.y, 40f, 60f);
+				playerRigidbody.velocity = skipDir;
 				// The skip ends once the target height is reached or passed. The velocity is
 				// zeroed so normal falling resumes from there.
 				if(playerRigidbody.position.y >= skipTarget.y){

@@ -92,9 +92,9 @@ public class Popup_SkipHatchTime : Popup {
 
 	public void OnClickDiamonds ()
 	{
-		// The call here removes 1 diamond, not diamondSkipCost; on failure the options popup is
-		// replaced by the diamond shop, with this popup pushed back in.
-		if (!GameManager.Instance.ChangeDiamonds(-1, true))
+		// On failure the options popup is replaced by the diamond shop, with this popup pushed
+		// back in.
+		if (!GameManager.Instance.ChangeDiamonds(-MonetizationManager.Instance.diamondSkipCost, true))
 		{
             PopOut();
 			UIManager.Instance.PopIn("POPUP_BUYDIAMONDS", false);

@@ -1,0 +1,10 @@
+public enum GameplayState
+{
+    prestart,
+    playing,
+    died,
+    endSession,
+    restart,
+    end,
+    game
+}

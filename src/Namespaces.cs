@@ -1,0 +1,21 @@
+// Declares the namespaces the first commit's files name in using directives but take no type from.
+namespace BeldaRia
+{
+    internal class BeldaRiaNamespace
+    {
+    }
+}
+
+namespace Noodle
+{
+    internal class NoodleNamespace
+    {
+    }
+}
+
+namespace DatabasePrototype
+{
+    internal class DatabasePrototypeNamespace
+    {
+    }
+}

@@ -1,6 +1,7 @@
 // Stand-in for the Unity player: the host registers scenes, prefabs and resources and runs the frames.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -8,6 +9,8 @@ namespace UnityEngine
     public static class Host
     {
         public static Action<string> Log = Console.WriteLine;
+        // What an SDK reports back after the call that caused it: run at the start of the next frame.
+        internal static readonly List<Action> later = new List<Action>();
 
         public static void RegisterScene(string name, Action build)
         {
@@ -30,6 +33,12 @@ namespace UnityEngine
         {
             SceneManager.CompletePendingLoad();
             Time.BeginFrame(dt);
+            Action[] due = later.ToArray();
+            later.Clear();
+            foreach (Action action in due)
+            {
+                action();
+            }
             foreach (MonoBehaviour mb in Lifecycle.behaviours.ToArray())
             {
                 if (!mb.started && Runs(mb, false))
@@ -93,6 +102,7 @@ namespace UnityEngine
             Lifecycle.behaviours.Clear();
             Lifecycle.delayedDestroys.Clear();
             Coroutines.all.Clear();
+            later.Clear();
             Invokes.Clear();
             SceneManager.Clear();
             Resources.assets.Clear();

@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 
-public static class Example
+public static partial class Example
 {
     public const float Dt = 1f / 60f;
     public static readonly List<string> Trace = new List<string>();
@@ -202,6 +202,7 @@ public static class Example
         Splash splash = Add<Splash>("Splash", null);
         splash.splashAnimator = splash.gameObject.AddComponent<Animator>();
         Add<GameStart>("Start", null).splash = splash;
+        BuildScenery("Splash");
     }
 
     static void BuildStartup()
@@ -302,10 +303,13 @@ public static class Example
 
         // HUD, capture and UI
         Wire(Add<HUD>("HUD", null));
-        Wire(Add<CaptureState>("Capture", null));
+        CaptureState capture = Add<CaptureState>("Capture", null);
+        Wire(capture);
+        BuildCapture(capture);
         UI = Add<UIManager>("UI", null);
         Menu_PlayScreen playScreen = Add<Menu_PlayScreen>("MENU_PLAYSCREEN", UI.transform);
         Wire(playScreen);
+        Add<Tutorial>("Tutorial", playScreen.transform).gameObject.AddComponent<Animator>();
         UI.menus.Add(new UIManager.menuObject { menuID = "MENU_PLAYSCREEN", menu = playScreen });
         MainScreen = Add<Menu_MainScreen>("MENU_MAINSCREEN", UI.transform);
         MainScreen.isFullscreenMenu = true;
@@ -331,7 +335,13 @@ public static class Example
         GameplayManager gameplay = Add<GameplayManager>("GameplayManager", managers);
 
         Start.managers = new List<Manager> { debug, cloud, game, monetization, analytics, ad, pool, level, mission, facebook, gameService, push, resource, UI, gameplay };
+        BuildScenery("Startup");
     }
+
+    // Filled in by the files beside this one.
+    static partial void BuildScenery(string scene);
+    static partial void BuildBackground(Background background);
+    static partial void BuildCapture(CaptureState capture);
 
     static void AddPopup<T>(string id, Action<T> setup = null) where T : Popup
     {
@@ -355,7 +365,9 @@ public static class Example
         foreach (GameManager.Background background in Enum.GetValues(typeof(GameManager.Background)))
         {
             GameObject prefab = Host.CreatePrefab(background.ToString());
-            Wire(prefab.AddComponent<Background>());
+            Background component = prefab.AddComponent<Background>();
+            Wire(component);
+            BuildBackground(component);
             Host.RegisterResource("Backgrounds/" + background, prefab);
         }
         foreach (string egg in new[] { "Gifts/Nest", "Gifts/Egg_Regular", "Gifts/Egg_Golden" })

@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         private static readonly string[] layerNames = BuildNames();
 
-        private int m_Mask;
-
         private static string[] BuildNames()
         {
             string[] names = new string[32];
@@ -20,24 +18,6 @@ namespace UnityEngine
             return names;
         }
 
-        public int value
-        {
-            get { return m_Mask; }
-            set { m_Mask = value; }
-        }
-
-        public static implicit operator int(LayerMask mask)
-        {
-            return mask.m_Mask;
-        }
-
-        public static implicit operator LayerMask(int intVal)
-        {
-            LayerMask mask = new LayerMask();
-            mask.m_Mask = intVal;
-            return mask;
-        }
-
         public static int NameToLayer(string layerName)
         {
             for (int i = 0; i < layerNames.Length; i++)
@@ -48,15 +28,6 @@ namespace UnityEngine
                 }
             }
             return -1;
-        }
-
-        public static string LayerToName(int layer)
-        {
-            if (layer < 0 || layer >= layerNames.Length)
-            {
-                return "";
-            }
-            return layerNames[layer] ?? "";
         }
 
         public static int GetMask(params string[] layerNames)

@@ -330,7 +330,11 @@ public static partial class Example
         AddPopup<Popup_NewHighscore>("POPUP_NEWHIGHSCORE");
         AddPopup<Popup_Options>("POPUP_OPTIONS");
         AddPopup<Popup_ShareCharacter>("POPUP_SHARECHARACTER");
-        AddPopup<Popup_ShareGif>("POPUP_SHAREGIF", p => p.dotTemplate = Add<UnityEngine.UI.Image>("Fill", Add<Transform>("Dot", Add<Transform>("Dots", p.transform))));
+        AddPopup<Popup_ShareGif>("POPUP_SHAREGIF", p =>
+        {
+            p.dotTemplate = Add<UnityEngine.UI.Image>("Fill", Add<Transform>("Dot", Add<Transform>("Dots", p.transform)));
+            p.playback = capture.gifCaptureCamera.GetComponent<ShareGifPlayback>();
+        });
         AddPopup<Popup_SkipHatchTime>("POPUP_SKIPHATCHTIMES");
         GameplayManager gameplay = Add<GameplayManager>("GameplayManager", managers);
 

@@ -2,11 +2,11 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// On a camera: Setup renders one frame of it into a texture that the capture shows on target.
+/// Setup renders one frame of grabCamera into a texture that the capture shows on target.
 /// </summary>
-[RequireComponent(typeof(Camera))]
 public class GrabFrame : MonoBehaviour
 {
+    public Camera grabCamera;
     public RawImage target;
 
     RenderTexture frame;
@@ -18,7 +18,6 @@ public class GrabFrame : MonoBehaviour
             frame = new RenderTexture(Screen.width, Screen.height, 24);
         }
 
-        Camera grabCamera = GetComponent<Camera>();
         grabCamera.targetTexture = frame;
         grabCamera.Render();
         grabCamera.targetTexture = null;

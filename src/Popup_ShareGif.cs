@@ -104,9 +104,9 @@ public class Popup_ShareGif : Popup {
 			}
 			for (int i = 0; i < dots.Count; i++)
 			{
-				// The dot fill rises in sequence: at 40% progress, 10 of 25 dots, dots 0 to 10 are
-				// full, dot 11 is 0 and the later ones go below 0.
-				dots[i].fillAmount = 1f - ((float)i - (percentage * (float)dots.Count));
+				// The dot fill rises in sequence: at 40% progress, 10 of 25 dots, dots 0 to 9 are
+				// full, dot 10 is 0 and the later ones go below 0.
+				dots[i].fillAmount = (percentage * (float)dots.Count) - (float)i;
 			}
 		}
 		if (loadingAnimator.isInitialized)

@@ -32,17 +32,39 @@ public class Recorder
         return progress;
     }
 
+    // Saving takes frames: pre-processing ends two frames later, then progress
+    // rises a quarter a frame and the file is saved on the frame after it reaches 1.
     public void Save(string filename)
     {
-        progress = 1f;
-        if (OnPreProcessingDone != null)
+        progress = 0f;
+        State = RecorderState.PreProcessing;
+        string path = Path.Combine(Application.persistentDataPath, filename + ".gif");
+        Host.later.Add(() => Host.later.Add(() => Step(path)));
+    }
+
+    void Step(string path)
+    {
+        if (State == RecorderState.PreProcessing)
         {
-            OnPreProcessingDone();
+            State = RecorderState.None;
+            if (OnPreProcessingDone != null)
+            {
+                OnPreProcessingDone();
+            }
         }
-        savedPath = Path.Combine(Application.persistentDataPath, filename + ".gif");
-        if (OnFileSaved != null)
+        else if (progress < 1f)
         {
-            OnFileSaved(savedPath);
+            progress += 0.25f;
         }
+        else
+        {
+            savedPath = path;
+            if (OnFileSaved != null)
+            {
+                OnFileSaved(savedPath);
+            }
+            return;
+        }
+        Host.later.Add(() => Step(path));
     }
 }

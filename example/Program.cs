@@ -60,7 +60,8 @@ public static partial class Example
     }
 
     /// <summary>A round: the play screen's jump, jumps timed onto the next platform, then taps
-    /// that miss until the player has fallen into the kill trigger and the end screen is up.</summary>
+    /// that don't wait for the platform until the player has fallen into the kill trigger and the
+    /// end screen is up.</summary>
     public static void Round(int jumps)
     {
         Tap(UI.GetActiveMenu().menu.GetComponent<Menu_PlayScreen>().OnClickJump);
@@ -79,8 +80,8 @@ public static partial class Example
     static Platform lastNext;
     static float lastNextX, direction;
 
-    /// <summary>Taps when the next platform will (or, aiming to miss, won't) be under the player on
-    /// landing.</summary>
+    /// <summary>Taps when the player stands: aligned, only once the next platform will be under the
+    /// player on landing.</summary>
     static void JumpWhen(bool aligned)
     {
         Player player = GameManager.Instance.renderInfo.player;
@@ -100,7 +101,7 @@ public static partial class Example
         float landingX = x + direction * next.speed * 0.57f;
         landingX = Mathf.Clamp(landingX, 2f * -next.range - landingX, 2f * next.range - landingX);
         float offset = Mathf.Abs(landingX - player.transform.position.x);
-        if (aligned ? offset < 0.3f : offset > 1.5f)
+        if (!aligned || offset < 0.3f)
         {
             Input.SetTouches(new Touch { phase = TouchPhase.Ended });
         }
@@ -302,14 +303,15 @@ public static partial class Example
         ResourceManager resource = Add<ResourceManager>("ResourceManager", managers);
 
         // HUD, capture and UI
-        Wire(Add<HUD>("HUD", null));
+        HUD hud = Add<HUD>("HUD", null);
+        Wire(hud);
+        Add<Tutorial>("Tutorial", hud.transform).gameObject.AddComponent<Animator>();
         CaptureState capture = Add<CaptureState>("Capture", null);
         Wire(capture);
         BuildCapture(capture);
         UI = Add<UIManager>("UI", null);
         Menu_PlayScreen playScreen = Add<Menu_PlayScreen>("MENU_PLAYSCREEN", UI.transform);
         Wire(playScreen);
-        Add<Tutorial>("Tutorial", playScreen.transform).gameObject.AddComponent<Animator>();
         UI.menus.Add(new UIManager.menuObject { menuID = "MENU_PLAYSCREEN", menu = playScreen });
         MainScreen = Add<Menu_MainScreen>("MENU_MAINSCREEN", UI.transform);
         MainScreen.isFullscreenMenu = true;
@@ -320,6 +322,10 @@ public static partial class Example
         MainScreen.loginAlternative = Add<Menu_MainScreen_Alternative_LoginFacebook>("LoginFacebook", MainScreen.transform);
         Wire(MainScreen.eggsAlternative);
         Wire(testCharacter);
+        for (int i = 0; i < 3; i++)
+        {
+            testCharacter.testCharacters.Add(new Menu_MainScreen_Alternative_TestCharacter.TestCharacter { root = Add<Transform>("Character" + i, testCharacter.transform).gameObject });
+        }
         Wire(MainScreen.loginAlternative);
         UI.menus.Add(new UIManager.menuObject { menuID = "MENU_MAINSCREEN", menu = MainScreen });
         AddPopup<Popup_Achievements>("POPUP_ACHIEVEMENTS");
@@ -374,7 +380,7 @@ public static partial class Example
             BuildBackground(component);
             Host.RegisterResource("Backgrounds/" + background, prefab);
         }
-        foreach (string egg in new[] { "Gifts/Nest", "Gifts/Egg_Regular", "Gifts/Egg_Golden" })
+        foreach (string egg in new[] { "Gifts/Nest", "Gifts/RegularEgg", "Gifts/GoldenEgg" })
         {
             GameObject prefab = Host.CreatePrefab(egg);
             prefab.AddComponent<Animator>();

@@ -1027,9 +1027,9 @@ public class MonetizationManager : Manager
         // the collectedScore setter.
         dailyRewardStartDate = CloudManager.Instance.LoadDateTime("monetization=dailyRewardStartDate", DateTime.Now, true);
         totalCollectedScore = CloudManager.Instance.LoadInt("monetization=totalCollectedScore", true);
-        // The collectedScore setter copies the old value into lastCollectedScore. The stored
-        // lastCollectedScore is therefore loaded after it, so the copy is overwritten.
-        collectedScore = CloudManager.Instance.LoadInt("monetization=collectedScore", true);
+        // Loaded into the field: the collectedScore setter would save its old value over the
+        // stored lastCollectedScore.
+        m_collectedScore = CloudManager.Instance.LoadInt("monetization=collectedScore", true);
         lastCollectedScore = CloudManager.Instance.LoadInt("monetization=lastCollectedScore", true);
         goalStep = CloudManager.Instance.LoadInt("monetization=goalStep", true);
         // goalStep starts at 1.

@@ -8,6 +8,7 @@ namespace Heyzap
         public static bool available = true;
         public static bool watchedToEnd = true;
         public static int shown;
+        public static int fetched;
 
         static AdDisplayListener listener;
 
@@ -18,6 +19,7 @@ namespace Heyzap
 
         public static void Fetch()
         {
+            fetched++;
         }
 
         public static bool IsAvailable()
@@ -30,9 +32,15 @@ namespace Heyzap
             shown++;
             if (listener != null)
             {
-                listener("show", "default");
-                listener(watchedToEnd ? "incentivized_result_complete" : "incentivized_result_incomplete", "default");
-                listener("hide", "default");
+                AdDisplayListener l = listener;
+                string result = watchedToEnd ? "incentivized_result_complete" : "incentivized_result_incomplete";
+                // The SDK reports back after Show returns: on the next frame, in order.
+                UnityEngine.Host.later.Add(() =>
+                {
+                    l("show", "default");
+                    l(result, "default");
+                    l("hide", "default");
+                });
             }
         }
     }

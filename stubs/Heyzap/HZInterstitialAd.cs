@@ -29,8 +29,14 @@ namespace Heyzap
             shown++;
             if (listener != null)
             {
-                listener("show", showOptions.Tag);
-                listener("hide", showOptions.Tag);
+                AdDisplayListener l = listener;
+                string tag = showOptions.Tag;
+                // The SDK reports back after ShowWithOptions returns: on the next frame, in order.
+                UnityEngine.Host.later.Add(() =>
+                {
+                    l("show", tag);
+                    l("hide", tag);
+                });
             }
         }
     }

@@ -3,12 +3,15 @@ namespace Heyzap
 {
     public class HeyzapAds
     {
+        public static int testSuitesShown;
+
         public static void Start(string publisherId, int options)
         {
         }
 
         public static void ShowMediationTestSuite()
         {
+            testSuitesShown++;
         }
     }
 }

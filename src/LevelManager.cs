@@ -13,7 +13,8 @@ public class LevelManager : Manager
     public CameraAim cameraAim;
     public int platformCount = 10;
     public float distanceBetweenPlatforms = 3f;
-    // Platforms more than this many steps below the score are moved to the top.
+    // Platforms more than this many steps below the score (or the player, when higher, as in a
+    // cannon flight) are moved to the top.
     public int platformsKeptBelow = 2;
     public float powerupChance = 0.1f;
     public float coinChance = 0.2f;
@@ -40,7 +41,7 @@ public class LevelManager : Manager
 
     public override void Tick()
     {
-        int lowestKept = GameplayManager.Instance.GetScore() - platformsKeptBelow;
+        int lowestKept = System.Math.Max(GameplayManager.Instance.GetScore(), Mathf.RoundToInt(cameraAim.aimTarget.position.y / distanceBetweenPlatforms)) - platformsKeptBelow;
         for (int i = 0; i < platforms.Count; i++)
         {
             if (GetStep(platforms[i]) < lowestKept)

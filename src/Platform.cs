@@ -50,8 +50,9 @@ public class Platform : MonoBehaviour
             PoolManager.Instance.DeactivateFromPool(coin);
         }
         coin = null;
-        // A collected powerup hides its icon and returns to the pool by itself when done.
-        if (powerup && powerup.gameObject.activeSelf && powerup.powerupIcon.activeSelf)
+        // A collected powerup hides its icon and returns to the pool by itself when done; by
+        // then the pool may have handed it to another platform.
+        if (powerup && powerup.gameObject.activeSelf && powerup.powerupIcon.activeSelf && powerup.connectedPlatform == this)
         {
             PoolManager.Instance.DeactivateFromPool(powerup.poolObject);
         }

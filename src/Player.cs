@@ -84,9 +84,9 @@ public class Player : MonoBehaviour {
 		// as it fades.
 		trail.time = newColor.a;
 
-		// Input is ignored while menus, loading or the skip are active, but the visual update
-		// above still runs.
-		if(splashScreen || UIManager.Instance.IsAnyMenuActive() || GameManager.Instance.IsLoadingBackground() || skipToStep){
+		// Input is ignored while menus, loading, the skip or a teleport (blockInput) are active,
+		// but the visual update above still runs.
+		if(splashScreen || UIManager.Instance.IsAnyMenuActive() || GameManager.Instance.IsLoadingBackground() || skipToStep || blockInput){
 			return;
 		}
 

@@ -167,6 +167,11 @@ namespace UnityEngine
                 else
                 {
                     velocity.y = 0f;
+                    // Friction: a body landing on top of another stops sliding along it.
+                    if (normal.y > 0f)
+                    {
+                        velocity.x = 0f;
+                    }
                 }
                 body.velocity = velocity;
             }

@@ -148,7 +148,7 @@ public static partial class Example
     {
         Splash splash = UnityEngine.Object.FindObjectOfType<Splash>();
         // The splash controller goes to Done once Loaded is set.
-        if (splash && splash.splashAnimator.GetBool("Loaded") && splash.splashAnimator.CurrentState != "Done")
+        if (splash && splash.splashAnimator.GetBool("Loaded") && splash.splashAnimator.speed > 0f && splash.splashAnimator.CurrentState != "Done")
         {
             splash.splashAnimator.Play("Done");
         }

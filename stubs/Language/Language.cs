@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 
 public enum LanguageCode
 {
@@ -23,6 +24,15 @@ public static class Language
     {
         current = code;
         strings = null;
+        // As the package does, every active object hears of the change through ChangedLanguage.
+        foreach (UnityEngine.MonoBehaviour receiver in UnityEngine.Object.FindObjectsOfType<UnityEngine.MonoBehaviour>())
+        {
+            MethodInfo method = receiver.GetType().GetMethod("ChangedLanguage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (method != null)
+            {
+                method.Invoke(receiver, new object[] { code });
+            }
+        }
     }
 
     public static string Get(string key)

@@ -257,7 +257,7 @@ public static partial class Example
         GameManager game = Add<GameManager>("GameManager", managers);
         game.characters = new List<GameManager.Character>
         {
-            new GameManager.Character { id = "CHARACTER_FLUFFY", name = "Fluffy", asset = "Fluffy", background = GameManager.Background.Default, isUnlocked = true },
+            new GameManager.Character { id = "CHARACTER_CHICK", name = "Chick", asset = "Chick", background = GameManager.Background.Default, isUnlocked = true },
             new GameManager.Character { id = "CHARACTER_FISH", name = "Fish", asset = "Fish", background = GameManager.Background.Ocean },
             new GameManager.Character { id = "CHARACTER_OWL", name = "Owl", asset = "Owl", background = GameManager.Background.Default },
             new GameManager.Character { id = "CHARACTER_FOX", name = "Fox", asset = "Fox", background = GameManager.Background.Default },
@@ -365,7 +365,7 @@ public static partial class Example
 
     static void RegisterResources()
     {
-        foreach (string asset in new[] { "Fluffy", "Fish", "Owl", "Fox" })
+        foreach (string asset in new[] { "Chick", "Fish", "Owl", "Fox" })
         {
             GameObject character = Host.CreatePrefab(asset);
             character.AddComponent<Character>();

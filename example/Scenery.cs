@@ -86,7 +86,7 @@ public static partial class Example
         if (scene == "Splash")
         {
             FontHandler font = Add<FontHandler>("FontHandler", null);
-            font.fontAsset = new TMP_FontAsset { name = "Fluffy SDF" };
+            font.fontAsset = new TMP_FontAsset { name = "Main SDF" };
             font.fontAsset.fallbackFontAssets.Add(new TMP_FontAsset { name = "Symbols SDF" });
             font.fontFallbacks = new List<FontHandler.FontFallback> { new FontHandler.FontFallback { languageCode = LanguageCode.ZH, languageFont = "NotoSansSC SDF" } };
             return;

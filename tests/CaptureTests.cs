@@ -11,7 +11,7 @@ using Xunit;
 
 public class CaptureTests
 {
-    const string GifUrl = "https://giphy.com/gifs/FluffyJump";
+    static string GifUrl => "https://giphy.com/gifs/" + Path.GetFileNameWithoutExtension(Png);
     static string Png => Application.persistentDataPath + "/FluffyJump.png";
     static CaptureState Capture => UnityEngine.Object.FindObjectOfType<CaptureState>();
     static int Share => LayerMask.NameToLayer("Share");
@@ -77,7 +77,7 @@ public class CaptureTests
         byte[] png = File.ReadAllBytes(Png);
         Assert.Equal(new byte[] { 0, 0, 2, 188, 0, 0, 2, 188 }, png.Skip(16).Take(8));
         Example.Frame();
-        Assert.Equal("I jumped " + score + " platforms in Fluffy Jump! Can you beat that?", Sharing.lastShown.Text);
+        Assert.Equal("I jumped " + score + " platforms! Can you beat that?", Sharing.lastShown.Text);
         Assert.Equal(Png, Sharing.lastShown.ImagePath);
         Assert.Equal(1, Logged("Shared Highscore"));
     }
@@ -161,7 +161,7 @@ public class CaptureTests
         Assert.False(popup.cameraFlash.GetBool("Flash"));
         Example.Frame();
         Assert.True(popup.cameraFlash.GetBool("Flash"));
-        Assert.Equal("Look at my new character in Fluffy Jump!", Sharing.lastShown.Text);
+        Assert.Equal("Look at my new character!", Sharing.lastShown.Text);
         Assert.Equal(Png, Sharing.lastShown.ImagePath);
         Assert.Equal("CHARACTER_FISH", FlurryAnalytics.Instance.events.Single(e => e.name == "Shared Character").parameters["Character"]);
         Example.Tap(popup.OnClickClose);

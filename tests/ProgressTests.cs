@@ -179,7 +179,7 @@ public class ProgressTests
         Assert.Equal("CHARACTER_OWL", Selected);
         Rounds(1);
         Assert.Equal(0, M.GetTestsLeft());
-        Assert.Equal("CHARACTER_FLUFFY", Selected);
+        Assert.Equal("CHARACTER_CHICK", Selected);
         Rounds(1);
         Assert.Null(Entry("TEST_CHARACTER"));
         Main.TestCharacter("CHARACTER_FOX");

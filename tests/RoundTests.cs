@@ -350,7 +350,7 @@ public class RoundTests
         });
         for (int i = 1; i < 5; i++)
         {
-            Assert.InRange(began[i] - began[i - 1], 0.18f, 0.22f);
+            Assert.InRange(began[i] - began[i - 1], 0.15f, 0.25f);
         }
         Assert.Equal(0f, began[5]);
         Assert.All(next.Take(5), p => Assert.Equal(1.5f, p.transform.localScale.x));

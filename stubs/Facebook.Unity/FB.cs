@@ -12,13 +12,11 @@ namespace Facebook.Unity
     public enum HttpMethod
     {
         GET,
-        POST,
-        DELETE
+        POST
     }
 
     public interface ILoginResult : IResult
     {
-        AccessToken AccessToken { get; }
     }
 
     public interface IGraphResult : IResult
@@ -46,8 +44,6 @@ namespace Facebook.Unity
         public static int postedScore;
         public static readonly List<IEnumerable<string>> appRequests = new List<IEnumerable<string>>();
 
-        public static bool IsInitialized { get; private set; }
-
         public static bool IsLoggedIn
         {
             get { return AccessToken.CurrentAccessToken != null; }
@@ -55,7 +51,6 @@ namespace Facebook.Unity
 
         public static void Init(InitDelegate onInitComplete)
         {
-            IsInitialized = true;
             if (onInitComplete != null)
             {
                 onInitComplete();
@@ -82,7 +77,7 @@ namespace Facebook.Unity
             }
             if (callback != null)
             {
-                callback(new Result { Cancelled = loginCancelled, AccessToken = AccessToken.CurrentAccessToken });
+                callback(new Result());
             }
         }
 
@@ -122,25 +117,20 @@ namespace Facebook.Unity
             }
         }
 
-        public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
+        public static void AppRequest(string message, IEnumerable<string> to, IEnumerable<object> filters, IEnumerable<string> excludeIds, int? maxRecipients, string data, string title, FacebookDelegate<IAppRequestResult> callback)
         {
             appRequests.Add(to);
             if (callback != null)
             {
-                callback(new Result { RequestID = appRequests.Count.ToString(), To = to });
+                callback(new Result());
             }
         }
 
         class Result : ILoginResult, IGraphResult, IAppRequestResult
         {
             public string Error { get; set; }
-            public string RawResult { get; set; }
-            public bool Cancelled { get; set; }
-            public AccessToken AccessToken { get; set; }
             public IDictionary<string, object> ResultDictionary { get; set; }
             public Texture2D Texture { get; set; }
-            public string RequestID { get; set; }
-            public IEnumerable<string> To { get; set; }
         }
     }
 }

@@ -7,7 +7,6 @@ public enum RecorderState
 {
     None,
     Recording,
-    Paused,
     PreProcessing
 }
 

@@ -12,14 +12,13 @@ namespace KHD
             public int quantity;
             public double price;
             public string currency;
-            public string transactionId;
         }
 
         public static readonly List<Payment> payments = new List<Payment>();
 
         public static void LogPayment(string productName, string productId, int quantity, double price, string currency, string transactionId, Dictionary<string, string> parameters)
         {
-            payments.Add(new Payment { productName = productName, productId = productId, quantity = quantity, price = price, currency = currency, transactionId = transactionId });
+            payments.Add(new Payment { productName = productName, productId = productId, quantity = quantity, price = price, currency = currency });
         }
     }
 }

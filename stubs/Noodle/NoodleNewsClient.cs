@@ -6,7 +6,6 @@ public static class NoodleNewsClient
     public static bool pendingCreative;
     public static bool creativeMutesAudio = true;
     public static bool positiveAction;
-    public static string platform;
     public static int creativesShown;
     public static int moreGamesShown;
 
@@ -15,7 +14,6 @@ public static class NoodleNewsClient
 
     public static void StartSession(string platformString)
     {
-        platform = platformString;
     }
 
     public static bool HasPendingCreative()

@@ -1,6 +1,5 @@
 // Stand-in for the publisher's Android permission granter (the SDK is not available here).
 using System;
-using System.Collections.Generic;
 
 public static class NoodlePermissionGranter
 {
@@ -9,14 +8,8 @@ public static class NoodlePermissionGranter
         WRITE_EXTERNAL_STORAGE
     }
 
-    public static readonly List<NoodleAndroidPermission> granted = new List<NoodleAndroidPermission>();
-
     public static void GrantPermission(NoodleAndroidPermission permission, Action<bool> callback = null)
     {
-        if (!granted.Contains(permission))
-        {
-            granted.Add(permission);
-        }
         if (callback != null)
         {
             callback(true);

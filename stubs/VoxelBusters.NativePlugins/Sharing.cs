@@ -5,11 +5,6 @@ namespace VoxelBusters.NativePlugins
 {
     public enum eShareOptions
     {
-        MESSAGE,
-        MAIL,
-        FB,
-        TWITTER,
-        WHATSAPP
     }
 
     public enum eShareResult

@@ -18,7 +18,6 @@ namespace UnityEngine
                 Directory.CreateDirectory(dataPath);
                 return dataPath;
             }
-            set { dataPath = value; }
         }
 
         public static bool isPlaying
@@ -26,19 +25,9 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
         public static void Quit()
         {
             Host.Log("Application.Quit");
-        }
-
-        public static void OpenURL(string url)
-        {
-            Host.Log("Application.OpenURL " + url);
         }
     }
 

@@ -12,16 +12,6 @@ namespace UnityEngine
             Host.Log(message == null ? "Null" : message.ToString());
         }
 
-        public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
-        public static void LogWarning(object message, Object context = null)
-        {
-            Log("Warning: " + message);
-        }
-
         public static void LogError(object message, Object context = null)
         {
             Log("Error: " + message);

@@ -14,7 +14,7 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build)
         {
-            SceneManager.scenes.Add(new Scene(name, SceneManager.scenes.Count, build));
+            SceneManager.scenes.Add(new Scene(name, build));
         }
 
         public static GameObject CreatePrefab(string name)
@@ -55,13 +55,10 @@ namespace UnityEngine
             {
                 Send("FixedUpdate");
                 Physics2D.Simulate(Time.fixedDeltaTime);
-                Coroutines.Run(1);
                 Time.EndFixedStep();
             }
             Send("Update");
-            Invokes.Run();
-            Lifecycle.RunDelayedDestroys();
-            Coroutines.Run(0);
+            Coroutines.Run();
             Animator.StepAll(Time.deltaTime);
             ParticleSystem.StepAll(Time.deltaTime);
             Send("LateUpdate");
@@ -69,7 +66,6 @@ namespace UnityEngine
             {
                 camera.Render();
             }
-            Coroutines.Run(2);
             Input.Clear();
         }
 
@@ -100,10 +96,8 @@ namespace UnityEngine
             }
             Lifecycle.objects.Clear();
             Lifecycle.behaviours.Clear();
-            Lifecycle.delayedDestroys.Clear();
             Coroutines.all.Clear();
             later.Clear();
-            Invokes.Clear();
             SceneManager.Clear();
             Resources.assets.Clear();
             Time.Clear();

@@ -5,11 +5,7 @@ namespace UnityEngine
 {
     public struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -32,28 +28,8 @@ namespace UnityEngine
             get { return (Touch[])frameTouches.Clone(); }
         }
 
-        public static int touchCount
-        {
-            get { return frameTouches.Length; }
-        }
-
-        public static Touch GetTouch(int index)
-        {
-            return frameTouches[index];
-        }
-
-        // A pressed key is down, held and released within its frame.
+        // A pressed key is down within its frame.
         public static bool GetKeyDown(KeyCode key)
-        {
-            return keys.Contains(key);
-        }
-
-        public static bool GetKey(KeyCode key)
-        {
-            return keys.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
         {
             return keys.Contains(key);
         }

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-        internal static readonly List<KeyValuePair<Object, float>> delayedDestroys = new List<KeyValuePair<Object, float>>();
         private static readonly List<Component> pending = new List<Component>();
         private static int suspended;
 
@@ -173,7 +172,6 @@ namespace UnityEngine
             if (mb != null)
             {
                 Coroutines.Stop(co => ReferenceEquals(co.owner, mb));
-                Invokes.Cancel(mb, null);
                 behaviours.Remove(mb);
                 if (mb.awoken)
                 {
@@ -182,18 +180,6 @@ namespace UnityEngine
                 }
             }
             c.destroyed = true;
-        }
-
-        internal static void RunDelayedDestroys()
-        {
-            foreach (KeyValuePair<Object, float> d in delayedDestroys.ToArray())
-            {
-                if (Time.time >= d.Value)
-                {
-                    delayedDestroys.Remove(d);
-                    Destroy(d.Key);
-                }
-            }
         }
     }
 }

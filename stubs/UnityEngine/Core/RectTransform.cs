@@ -8,18 +8,12 @@ namespace UnityEngine
         private Vector2 anchorMinPoint = new Vector2(0.5f, 0.5f);
         private Vector2 anchorMaxPoint = new Vector2(0.5f, 0.5f);
 
-        // Changing the anchors or the pivot keeps anchoredPosition, as in Unity.
         public Vector2 pivot
         {
             get { return pivotPoint; }
-            set
-            {
-                Vector2 p = anchoredPosition;
-                pivotPoint = value;
-                anchoredPosition = p;
-            }
         }
 
+        // Changing the anchors keeps anchoredPosition, as in Unity.
         public Vector2 anchorMin
         {
             get { return anchorMinPoint; }

@@ -8,21 +8,19 @@ namespace UnityEngine.SceneManagement
     {
         internal Action build;
 
-        internal Scene(string name, int buildIndex, Action build)
+        internal Scene(string name, Action build)
         {
             this.name = name;
-            this.buildIndex = buildIndex;
             this.build = build;
         }
 
         public string name { get; private set; }
-        public int buildIndex { get; private set; }
     }
 
     public static class SceneManager
     {
         internal static readonly List<Scene> scenes = new List<Scene>();
-        private static Scene active = new Scene("", -1, null);
+        private static Scene active = new Scene("", null);
         private static string pendingName;
         private static AsyncOperation pending;
 
@@ -62,7 +60,7 @@ namespace UnityEngine.SceneManagement
         // An asynchronous load completes at the start of the next frame.
         internal static void CompletePendingLoad()
         {
-            if (pending == null || !pending.allowSceneActivation)
+            if (pending == null)
             {
                 return;
             }
@@ -75,7 +73,7 @@ namespace UnityEngine.SceneManagement
         internal static void Clear()
         {
             scenes.Clear();
-            active = new Scene("", -1, null);
+            active = new Scene("", null);
             pending = null;
         }
     }

@@ -9,7 +9,6 @@ namespace UnityEngine
         private static float frameDelta;
         private static bool inFixedStep;
 
-        public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
 
         public static float deltaTime
@@ -27,13 +26,6 @@ namespace UnityEngine
             get { return (float)fixedStepTime; }
         }
 
-        public static float unscaledDeltaTime { get; private set; }
-
-        public static float unscaledTime
-        {
-            get { return (float)unscaled; }
-        }
-
         public static float realtimeSinceStartup
         {
             get { return (float)unscaled; }
@@ -43,9 +35,8 @@ namespace UnityEngine
 
         internal static void BeginFrame(float dt)
         {
-            unscaledDeltaTime = dt;
             unscaled += dt;
-            frameDelta = dt * timeScale;
+            frameDelta = dt;
             frameTime += frameDelta;
             frameCount++;
         }
@@ -69,9 +60,8 @@ namespace UnityEngine
         internal static void Clear()
         {
             frameTime = fixedStepTime = unscaled = 0;
-            frameDelta = unscaledDeltaTime = 0f;
+            frameDelta = 0f;
             frameCount = 0;
-            timeScale = 1f;
             fixedDeltaTime = 0.02f;
         }
     }

@@ -9,14 +9,12 @@ namespace UnityEngine
         public int shortNameHash { get; private set; }
         public int fullPathHash { get; private set; }
         public float normalizedTime { get; private set; }
-        public float length { get; private set; }
 
-        internal AnimatorStateInfo(int shortNameHash, int fullPathHash, float normalizedTime, float length)
+        internal AnimatorStateInfo(int shortNameHash, int fullPathHash, float normalizedTime)
         {
             this.shortNameHash = shortNameHash;
             this.fullPathHash = fullPathHash;
             this.normalizedTime = normalizedTime;
-            this.length = length;
         }
 
         public bool IsName(string name)
@@ -33,7 +31,6 @@ namespace UnityEngine
 
         public float speed = 1f;
         private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        private readonly Dictionary<string, int> integers = new Dictionary<string, int>();
         private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         private readonly Dictionary<string, float> lengths = new Dictionary<string, float>();
         private string state = "";
@@ -75,7 +72,7 @@ namespace UnityEngine
         }
 
         // Hash 0 keeps the current state and only moves its time, as in Unity.
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        public void Play(int stateNameHash, int layer, float normalizedTime)
         {
             Enter(stateNameHash, normalizedTime);
         }
@@ -106,7 +103,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo(stateHash, StringToHash("Base Layer." + state), normalizedTime, StateLength());
+            return new AnimatorStateInfo(stateHash, StringToHash("Base Layer." + state), normalizedTime);
         }
 
         public void SetFloat(string name, float value)
@@ -118,18 +115,6 @@ namespace UnityEngine
         {
             float value;
             floats.TryGetValue(name, out value);
-            return value;
-        }
-
-        public void SetInteger(string name, int value)
-        {
-            integers[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            int value;
-            integers.TryGetValue(name, out value);
             return value;
         }
 
@@ -145,15 +130,10 @@ namespace UnityEngine
             return value;
         }
 
-        // Without transitions to use them up, triggers stay set until reset.
+        // Without transitions to use them up, triggers stay set.
         public void SetTrigger(string name)
         {
             bools[name] = true;
-        }
-
-        public void ResetTrigger(string name)
-        {
-            bools[name] = false;
         }
 
         internal static void StepAll(float dt)

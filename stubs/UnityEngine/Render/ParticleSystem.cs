@@ -3,12 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemStopBehavior
-    {
-        StopEmittingAndClear = 0,
-        StopEmitting = 1
-    }
-
     // Particles are counted and aged, not drawn; stopped once it no longer emits and its last
     // particle is gone. Its renderer is a separate ParticleSystemRenderer the scene adds.
     public class ParticleSystem : Component
@@ -28,29 +22,11 @@ namespace UnityEngine
             }
         }
 
-        public struct MinMaxGradient
-        {
-            public Color color;
-
-            public MinMaxGradient(Color color)
-            {
-                this.color = color;
-            }
-
-            public static implicit operator MinMaxGradient(Color color)
-            {
-                return new MinMaxGradient(color);
-            }
-        }
-
         public struct Particle
         {
             public Vector3 position;
             public Vector3 velocity;
             public float remainingLifetime;
-            public float startLifetime;
-            public float startSize;
-            public Color startColor;
         }
 
         // Like Unity's modules, these are views: setting a property through a copy changes the system.
@@ -63,15 +39,10 @@ namespace UnityEngine
                 this.system = system;
             }
 
-            public float duration { get { return system.duration; } set { system.duration = value; } }
-            public bool loop { get { return system.loop; } set { system.loop = value; } }
-            public bool playOnAwake { get { return system.playOnAwake; } set { system.playOnAwake = value; } }
-            public MinMaxCurve startLifetime { get { return system.startLifetime; } set { system.startLifetime = value; } }
-            public MinMaxCurve startSpeed { get { return system.startSpeed; } set { system.startSpeed = value; } }
-            public MinMaxCurve startSize { get { return system.startSize; } set { system.startSize = value; } }
-            public MinMaxGradient startColor { get { return system.startColor; } set { system.startColor = value; } }
-            public float simulationSpeed { get { return system.simulationSpeed; } set { system.simulationSpeed = value; } }
-            public int maxParticles { get { return system.maxParticles; } set { system.maxParticles = value; } }
+            public float duration { set { system.duration = value; } }
+            public bool loop { set { system.loop = value; } }
+            public bool playOnAwake { set { system.playOnAwake = value; } }
+            public MinMaxCurve startSpeed { set { system.startSpeed = value; } }
         }
 
         public struct EmissionModule
@@ -83,9 +54,8 @@ namespace UnityEngine
                 this.system = system;
             }
 
-            public bool enabled { get { return system.emissionEnabled; } set { system.emissionEnabled = value; } }
+            public bool enabled { set { system.emissionEnabled = value; } }
             public MinMaxCurve rateOverTime { get { return system.rateOverTime; } set { system.rateOverTime = value; } }
-            public float rateOverTimeMultiplier { get { return system.rateOverTime.constant; } set { system.rateOverTime.constant = value; } }
         }
 
         private float duration = 5f;
@@ -93,16 +63,12 @@ namespace UnityEngine
         private bool playOnAwake = true;
         private MinMaxCurve startLifetime = 5f;
         private MinMaxCurve startSpeed = 5f;
-        private MinMaxCurve startSize = 1f;
-        private MinMaxGradient startColor = Color.white;
-        private float simulationSpeed = 1f;
         private int maxParticles = 1000;
         private bool emissionEnabled = true;
         private MinMaxCurve rateOverTime = 10f;
 
         private List<Particle> particles = new List<Particle>();
         private bool playing;
-        private bool paused;
         private bool wasActive;
         private int lastStep;
         private float emitDebt;
@@ -131,12 +97,7 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return !paused && !isStopped; }
-        }
-
-        public bool isPaused
-        {
-            get { return paused; }
+            get { return !isStopped; }
         }
 
         public bool isStopped
@@ -144,16 +105,7 @@ namespace UnityEngine
             get
             {
                 Awaken();
-                return !playing && !paused && particles.Count == 0;
-            }
-        }
-
-        public bool isEmitting
-        {
-            get
-            {
-                Awaken();
-                return playing && !paused && emissionEnabled;
+                return !playing && particles.Count == 0;
             }
         }
 
@@ -175,7 +127,6 @@ namespace UnityEngine
                 wasActive = true;
                 particles.Clear();
                 playing = false;
-                paused = false;
                 if (playOnAwake)
                 {
                     Play(false);
@@ -193,45 +144,20 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (!system.playing || system.paused)
+                if (!system.playing)
                 {
-                    if (!system.paused)
-                    {
-                        system.time = 0f;
-                        system.emitDebt = 0f;
-                    }
+                    system.time = 0f;
+                    system.emitDebt = 0f;
                     system.playing = true;
-                    system.paused = false;
                 }
             }
         }
 
-        public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
+        public void Stop(bool withChildren = true)
         {
             foreach (ParticleSystem system in Family(withChildren))
             {
                 system.playing = false;
-                system.paused = false;
-                if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear)
-                {
-                    system.particles.Clear();
-                }
-            }
-        }
-
-        public void Pause(bool withChildren = true)
-        {
-            foreach (ParticleSystem system in Family(withChildren))
-            {
-                system.paused = true;
-            }
-        }
-
-        public void Clear(bool withChildren = true)
-        {
-            foreach (ParticleSystem system in Family(withChildren))
-            {
-                system.particles.Clear();
             }
         }
 
@@ -248,10 +174,7 @@ namespace UnityEngine
                 Particle particle = new Particle();
                 particle.position = transform.position;
                 particle.velocity = transform.forward * startSpeed.constant;
-                particle.startLifetime = startLifetime.constant;
                 particle.remainingLifetime = startLifetime.constant;
-                particle.startSize = startSize.constant;
-                particle.startColor = startColor.color;
                 particles.Add(particle);
             }
         }
@@ -273,11 +196,6 @@ namespace UnityEngine
         private void Step(float dt)
         {
             Awaken();
-            if (paused)
-            {
-                return;
-            }
-            dt *= simulationSpeed;
             for (int i = particles.Count - 1; i >= 0; i--)
             {
                 Particle particle = particles[i];

@@ -11,7 +11,6 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
 
         public static Vector2 gravity = new Vector2(0f, -9.81f);
-        public static bool queriesHitTriggers = true;
 
         private class Contact
         {
@@ -19,7 +18,6 @@ namespace UnityEngine
             public Collider2D b;
             public bool trigger;
             public Vector2 normal;
-            public Vector2 point;
             public Vector2 relativeVelocity;
         }
 
@@ -101,8 +99,8 @@ namespace UnityEngine
                 return null;
             }
             bool trigger = a.isTrigger || b.isTrigger;
-            bool dynamicA = bodyA != null && bodyA.bodyType == RigidbodyType2D.Dynamic;
-            bool dynamicB = bodyB != null && bodyB.bodyType == RigidbodyType2D.Dynamic;
+            bool dynamicA = bodyA != null;
+            bool dynamicB = bodyB != null;
             if (!trigger && !dynamicA && !dynamicB)
             {
                 return null;
@@ -128,7 +126,6 @@ namespace UnityEngine
             Vector2 velocityA = bodyA != null ? bodyA.velocity : Vector2.zero;
             Vector2 velocityB = bodyB != null ? bodyB.velocity : Vector2.zero;
             contact.relativeVelocity = velocityB - velocityA;
-            contact.point = new Vector2((Mathf.Max(boxA.min.x, boxB.min.x) + Mathf.Min(boxA.max.x, boxB.max.x)) * 0.5f, (Mathf.Max(boxA.min.y, boxB.min.y) + Mathf.Min(boxA.max.y, boxB.max.y)) * 0.5f);
             float depth;
             // A body that entered by its vertical move this step is pushed back out vertically.
             if (overlapX < overlapY && overlapY > Mathf.Abs(contact.relativeVelocity.y) * Time.fixedDeltaTime + 0.01f)
@@ -186,23 +183,15 @@ namespace UnityEngine
             }
             else
             {
-                SendTo(contact.a, "OnCollision" + phase + "2D", Collision(contact.a, contact.b, contact.normal, contact.point, contact.relativeVelocity));
-                SendTo(contact.b, "OnCollision" + phase + "2D", Collision(contact.b, contact.a, -contact.normal, contact.point, -contact.relativeVelocity));
+                SendTo(contact.a, "OnCollision" + phase + "2D", Collision(contact.b));
+                SendTo(contact.b, "OnCollision" + phase + "2D", Collision(contact.a));
             }
         }
 
-        private static Collision2D Collision(Collider2D self, Collider2D other, Vector2 normal, Vector2 point, Vector2 relativeVelocity)
+        private static Collision2D Collision(Collider2D other)
         {
-            ContactPoint2D point2D = new ContactPoint2D();
-            point2D.point = point;
-            point2D.normal = normal;
-            point2D.collider = other;
-            point2D.otherCollider = self;
             Collision2D collision = new Collision2D();
             collision.collider = other;
-            collision.otherCollider = self;
-            collision.relativeVelocity = relativeVelocity;
-            collision.contacts = new ContactPoint2D[] { point2D };
             return collision;
         }
 
@@ -222,13 +211,13 @@ namespace UnityEngine
             }
         }
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             List<RaycastHit2D> hits = Cast(origin, direction, distance, layerMask);
             return hits.Count > 0 ? hits[0] : new RaycastHit2D();
         }
 
-        public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance, int layerMask = DefaultRaycastLayers)
         {
             List<RaycastHit2D> hits = Cast(origin, direction, distance, layerMask);
             int count = Mathf.Min(hits.Count, results.Length);
@@ -250,14 +239,13 @@ namespace UnityEngine
             Vector2 dir = direction.normalized;
             foreach (Collider2D collider in LiveColliders())
             {
-                if ((layerMask & (1 << collider.gameObject.layer)) == 0 || (collider.isTrigger && !queriesHitTriggers))
+                if ((layerMask & (1 << collider.gameObject.layer)) == 0)
                 {
                     continue;
                 }
                 Bounds box = collider.bounds;
                 float enter = float.NegativeInfinity;
                 float exit = float.PositiveInfinity;
-                Vector2 normal = -dir;
                 bool missed = false;
                 for (int axis = 0; axis < 2; axis++)
                 {
@@ -275,7 +263,6 @@ namespace UnityEngine
                     if (near > enter)
                     {
                         enter = near;
-                        normal = axis == 0 ? new Vector2(d > 0f ? -1f : 1f, 0f) : new Vector2(0f, d > 0f ? -1f : 1f);
                     }
                     exit = Mathf.Min(exit, far);
                 }
@@ -286,7 +273,6 @@ namespace UnityEngine
                 if (enter < 0f)
                 {
                     enter = 0f;
-                    normal = -dir;
                 }
                 if (enter > distance)
                 {
@@ -295,9 +281,6 @@ namespace UnityEngine
                 RaycastHit2D hit = new RaycastHit2D();
                 hit.collider = collider;
                 hit.distance = enter;
-                hit.fraction = float.IsInfinity(distance) ? 0f : enter / distance;
-                hit.point = origin + dir * enter;
-                hit.normal = normal;
                 hits.Add(hit);
             }
             hits.Sort((x, y) => x.distance.CompareTo(y.distance));

@@ -10,7 +10,6 @@ namespace UnityEngine
     public class Texture : Object
     {
         public FilterMode filterMode = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
 
         public int width { get; protected set; }
         public int height { get; protected set; }
@@ -34,41 +33,8 @@ namespace UnityEngine
             pixels = new Color[width * height];
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            x = Mathf.Clamp(x, 0, width - 1);
-            y = Mathf.Clamp(y, 0, height - 1);
-            return pixels[y * width + x];
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x >= 0 && x < width && y >= 0 && y < height)
-            {
-                pixels[y * width + x] = color;
-            }
-        }
-
-        public Color[] GetPixels()
-        {
-            return (Color[])pixels.Clone();
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
-        }
-
         // Nothing is drawn into render textures here, so there is nothing to copy back.
         public void ReadPixels(Rect source, int destX, int destY)
-        {
-        }
-
-        public void Apply()
-        {
-        }
-
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false)
         {
         }
 
@@ -155,7 +121,6 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         private static readonly List<RenderTexture> freeTemporaries = new List<RenderTexture>();
-        private bool created;
 
         public static RenderTexture active;
 
@@ -186,7 +151,6 @@ namespace UnityEngine
                 }
             }
             RenderTexture texture = new RenderTexture(width, height, depthBuffer, format);
-            texture.created = true;
             return texture;
         }
 
@@ -198,22 +162,6 @@ namespace UnityEngine
             }
         }
 
-        public bool Create()
-        {
-            created = true;
-            return true;
-        }
-
-        public void Release()
-        {
-            created = false;
-        }
-
-        public bool IsCreated()
-        {
-            return created;
-        }
-
         public void DiscardContents()
         {
         }
@@ -221,17 +169,13 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        // Nothing is drawn; the last destination is kept so a caller can see where a blit went.
-        public static RenderTexture lastBlitDestination { get; private set; }
-
+        // Nothing is drawn.
         public static void Blit(Texture source, RenderTexture dest)
         {
-            lastBlitDestination = dest;
         }
 
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
+        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass)
         {
-            lastBlitDestination = dest;
         }
     }
 }

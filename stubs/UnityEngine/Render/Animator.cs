@@ -113,9 +113,7 @@ namespace UnityEngine
 
         public float GetFloat(string name)
         {
-            float value;
-            floats.TryGetValue(name, out value);
-            return value;
+            return RenderSupport.Read(floats, name);
         }
 
         public void SetBool(string name, bool value)
@@ -125,9 +123,7 @@ namespace UnityEngine
 
         public bool GetBool(string name)
         {
-            bool value;
-            bools.TryGetValue(name, out value);
-            return value;
+            return RenderSupport.Read(bools, name);
         }
 
         // Without transitions to use them up, triggers stay set.

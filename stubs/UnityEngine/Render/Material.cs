@@ -76,9 +76,7 @@ namespace UnityEngine
 
         public float GetFloat(string name)
         {
-            float value;
-            floats.TryGetValue(name, out value);
-            return value;
+            return RenderSupport.Read(floats, name);
         }
 
         public void SetColor(string name, Color value)
@@ -88,9 +86,7 @@ namespace UnityEngine
 
         public Color GetColor(string name)
         {
-            Color value;
-            colors.TryGetValue(name, out value);
-            return value;
+            return RenderSupport.Read(colors, name);
         }
 
         public void SetVector(string name, Vector4 value)
@@ -105,9 +101,7 @@ namespace UnityEngine
 
         public Texture GetTexture(string name)
         {
-            Texture value;
-            textures.TryGetValue(name, out value);
-            return value;
+            return RenderSupport.Read(textures, name);
         }
 
         public void EnableKeyword(string keyword)

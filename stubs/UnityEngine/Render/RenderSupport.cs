@@ -21,6 +21,14 @@ namespace UnityEngine
             return live;
         }
 
+        // A property bag's value, or the type's default when it was never set.
+        internal static T Read<T>(Dictionary<string, T> values, string name)
+        {
+            T value;
+            values.TryGetValue(name, out value);
+            return value;
+        }
+
         // Calls the named method, with or without the argument, on the object's scripts.
         internal static void Send(GameObject target, string name, object argument, bool enabledOnly)
         {

@@ -121,6 +121,12 @@ public static partial class Example
         return next;
     }
 
+    /// <summary>The end screen's entries that are on, in the order the scene holds them.</summary>
+    public static List<string> ShownEntries()
+    {
+        return MainScreen.entries.FindAll(e => e.root.activeSelf).ConvertAll(e => e.entryID);
+    }
+
     public static void Tap(Action click)
     {
         Print("tap");
@@ -172,7 +178,7 @@ public static partial class Example
             Print("screen: " + (menu ?? "none") + (tutorial ? " (tutorial)" : "") + (popupId != null ? " + " + popupId : ""));
             if (menu == "MENU_MAINSCREEN" && lastMenu != menu)
             {
-                Print("entries: " + string.Join(", ", MonetizationManager.Instance.GetEndscreenEntries(MainScreen.entryAmount, MainScreen.maxEntryHeight)));
+                Print("entries: " + string.Join(", ", ShownEntries()));
             }
             lastMenu = menu;
             lastPopup = popupId;
@@ -315,6 +321,10 @@ public static partial class Example
         UI.menus.Add(new UIManager.menuObject { menuID = "MENU_PLAYSCREEN", menu = playScreen });
         MainScreen = Add<Menu_MainScreen>("MENU_MAINSCREEN", UI.transform);
         MainScreen.isFullscreenMenu = true;
+        foreach (MonetizationManager.EndscreenEntry entry in monetization.endscreenEntries)
+        {
+            MainScreen.entries.Add(new Menu_MainScreen.Entry { entryID = entry.entryID, root = Add<Transform>(entry.entryID, MainScreen.transform).gameObject });
+        }
         MainScreen.eggsAlternative = Add<Menu_MainScreen_Alternative_Eggs>("Eggs", MainScreen.transform);
         Menu_MainScreen_Alternative_TestCharacter testCharacter = Add<Menu_MainScreen_Alternative_TestCharacter>("TestCharacter", MainScreen.transform);
         testCharacter.mainScreen = MainScreen;
@@ -333,7 +343,12 @@ public static partial class Example
         AddPopup<Popup_AskForPush>("POPUP_ASKFORPUSH");
         AddPopup<Popup_BeatFriend>("POPUP_FRIENDBEATEN");
         AddPopup<Popup_BeatFriends>("POPUP_FRIENDSBEATEN");
-        AddPopup<Popup_NewHighscore>("POPUP_NEWHIGHSCORE");
+        AddPopup<Popup_NewHighscore>("POPUP_NEWHIGHSCORE", p =>
+        {
+            p.frame = Add<GrabFrame>("Frame", p.transform);
+            p.frame.grabCamera = CameraAim.cam;
+            Wire(p.frame);
+        });
         AddPopup<Popup_Options>("POPUP_OPTIONS");
         AddPopup<Popup_ShareCharacter>("POPUP_SHARECHARACTER");
         AddPopup<Popup_ShareGif>("POPUP_SHAREGIF", p =>
@@ -342,6 +357,11 @@ public static partial class Example
             p.playback = capture.gifCaptureCamera.GetComponent<ShareGifPlayback>();
         });
         AddPopup<Popup_SkipHatchTime>("POPUP_SKIPHATCHTIMES");
+        // Screens whose content nothing in the code tells: plain popups that open and close.
+        foreach (string id in new[] { "POPUP_STARTERPACK", "POPUP_SPECIALOFFER", "POPUP_BUYCOINS", "POPUP_BUYDIAMONDS", "POPUP_FOLLOWUS", "POPUP_INVITEFRIENDS", "POPUP_CREDITS", "POPUP_LANGUAGE", "POPUP_DEBUGSETTINGS" })
+        {
+            AddPopup<Popup>(id);
+        }
         GameplayManager gameplay = Add<GameplayManager>("GameplayManager", managers);
 
         Start.managers = new List<Manager> { debug, cloud, game, monetization, analytics, ad, pool, level, mission, facebook, gameService, push, resource, UI, gameplay };

@@ -31,6 +31,25 @@ public class HUD : MonoBehaviour
         Instance = this;
         dailyMissionRoot.SetActive(false);
         timerTemplate.gameObject.SetActive(false);
+        Messenger.AddListener<GameplayState>("Gameplay Event", OnGameplayEvent);
+    }
+
+    void OnDestroy()
+    {
+        Messenger.RemoveListener<GameplayState>("Gameplay Event", OnGameplayEvent);
+    }
+
+    // A new round starts without the last round's timers.
+    void OnGameplayEvent(GameplayState state)
+    {
+        if (state == GameplayState.restart)
+        {
+            foreach (Timer timer in timers)
+            {
+                timer.target = null;
+                timer.label.gameObject.SetActive(false);
+            }
+        }
     }
 
     /// <summary>

@@ -11,4 +11,9 @@ public class Menu_MainScreen_Alternative_LoginFacebook : Menu_MainScreen_Alterna
         reward = reward.Replace("<BR>", "\n");
         label.text = reward;
     }
+
+    public void OnClickLogin()
+    {
+        FacebookManager.Instance.Login();
+    }
 }

@@ -44,6 +44,7 @@ public class Popup_NewHighscore : Popup {
 		base.Setup ();
 
 		rendered = false;
+		shareFrameSkip = 0;
 
 		// The capture square scales with screen width: on a 768-wide screen screenScale is 0.5, so
 		// the square is 500 px and sits 105 px above centre.

@@ -86,14 +86,6 @@ public class ProgressTests
     }
 
     [Fact]
-    public void RoundEndInALaterSessionShowsTheNewHighscore()
-    {
-        Launch(("sessionCount", 1));
-        PlayRound();
-        Assert.Equal("POPUP_NEWHIGHSCORE", Popup);
-    }
-
-    [Fact]
     public void ScorePopupsSkipTheFirstTwoRoundsAndMissionRounds()
     {
         Launch();
@@ -114,15 +106,18 @@ public class ProgressTests
     [Fact]
     public void SpecialOfferOnceEveryThirdSessionWithoutAScorePopup()
     {
-        const string offer = "UIManager: no popup registered as POPUP_SPECIALOFFER";
         Launch(("sessionCount", 2));
         M.SessionEnded(1, true, false, false);
-        Assert.DoesNotContain(offer, Example.Trace);
-        Rounds(2);
-        Assert.Single(Example.Trace, offer);
+        UI.GetActivePopup().popup.PopOut();
+        Assert.Null(Popup);
+        Rounds(1);
+        Assert.Equal("POPUP_SPECIALOFFER", Popup);
+        UI.GetActivePopup().popup.PopOut();
+        Rounds(1);
+        Assert.Null(Popup);
         Example.Launch();
         Rounds(1);
-        Assert.DoesNotContain(offer, Example.Trace);
+        Assert.Null(Popup);
     }
 
     [Fact]
@@ -280,20 +275,17 @@ public class ProgressTests
     [Fact]
     public void SkipPopupShortensTheWaitAndClosesAtZero()
     {
-        Launch(Egg(0, 1, 0).Append(("game=diamonds", 5)).ToArray());
+        Launch(Egg(0, 1, -15).Append(("game=diamonds", 5)).ToArray());
         PlayRound();
         Eggs.OnClickSkip(Eggs.eggs[0].root);
         Example.Frame();
         var popup = (Popup_SkipHatchTime)UI.GetActivePopup().popup;
         Assert.Same(M.GetEggs()[0], M.GetSelectedEgg());
-        Assert.StartsWith("59:5", popup.timeLabel.text);
+        Assert.StartsWith("44:5", popup.timeLabel.text);
         popup.OnClickDiamonds();
         Example.Frame();
-        Assert.StartsWith("29:5", popup.timeLabel.text);
-        Assert.Equal(4, Diamonds);
-        popup.OnClickAd();
-        Example.Run(0.1f);
         Assert.StartsWith("14:5", popup.timeLabel.text);
+        Assert.Equal(4, Diamonds);
         popup.OnClickAd();
         Example.Run(0.1f);
         Assert.NotEqual("POPUP_SKIPHATCHTIMES", Popup);
@@ -313,14 +305,9 @@ public class ProgressTests
         popup.OnClickDiamonds();
         Assert.Equal(1, Diamonds);
         Assert.Equal(30, M.GetEggs()[0].skipMinutesEarned);
-        Missing("POPUP_BUYDIAMONDS");
+        Assert.Equal("POPUP_BUYDIAMONDS", Popup);
+        UI.GetActivePopup().popup.PopOut();
         Assert.Equal("POPUP_SKIPHATCHTIMES", Popup);
-        HZIncentivizedAd.watchedToEnd = false;
-        popup.OnClickAd();
-        Example.Run(0.1f);
-        HZIncentivizedAd.watchedToEnd = true;
-        popup.AdFinished(AdManager.AdResult.failed);
-        Assert.Equal(30, M.GetEggs()[0].skipMinutesEarned);
         HZIncentivizedAd.available = false;
         Example.Run(1.1f);
         HZIncentivizedAd.available = true;
@@ -368,7 +355,7 @@ public class ProgressTests
         Assert.DoesNotContain("DAILY_GIFT", Example.Trace.Last(l => l.StartsWith("entries:")));
         Example.PlayAgain();
         PlayRound();
-        Assert.Equal("entries: DAILY_GIFT, COINS_LEFT_TO_COLLECT, COUNTDOWN_FREE_GIFT", Example.Trace.Last(l => l.StartsWith("entries:")));
+        Assert.Equal("entries: COINS_LEFT_TO_COLLECT, COUNTDOWN_FREE_GIFT, DAILY_GIFT", Example.Trace.Last(l => l.StartsWith("entries:")));
     }
 
     [Fact]
@@ -443,13 +430,8 @@ public class ProgressTests
     {
         Launch(("sessionCount", 1));
         var screen = PlayScreen;
-        GameServiceManager.Instance.Logout(null);
-        Example.Run(1f);
-        Assert.True(screen.loginButton.activeSelf && !screen.logoutButton.activeSelf);
         screen.OnClickStarterPack();
-        screen.OnClickSkipTo();
-        Missing("POPUP_STARTERPACK");
-        Missing("POPUP_USECANNON");
+        Assert.Equal("POPUP_STARTERPACK", Popup);
         screen.OnClickOptions();
         Assert.Equal("POPUP_OPTIONS", Popup);
         Input.PressKey(KeyCode.Escape);

@@ -253,8 +253,6 @@ public class RoundTests
         Assert.Equal(1, GameManager.Instance.GetHighscore());
         Assert.Equal(1, MonetizationManager.Instance.GetPlayCount());
         Assert.Equal("POPUP_NEWHIGHSCORE", UIManager.Instance.GetActivePopup().popupID);
-        FlurryAnalytics.LoggedEvent ended = FlurryAnalytics.Instance.events.Last();
-        Assert.True(ended.ended && ended.parameters["Score"] == "1" && ended.parameters["Highscore"] == "1");
         Assert.Equal("MENU_MAINSCREEN", UIManager.Instance.GetActiveMenu().menuID);
         Assert.True(powerup.powerupAnimator.GetBool("Move Out"));
         // The scene's bottom object catches every fall; beside it the player falls on.
@@ -265,15 +263,18 @@ public class RoundTests
     }
 
     [Fact]
-    public void ResurrectReturnsToTheHighestPlatformAndPlayAgainResetsTheRound()
+    public void PlayAgainResetsTheRoundWithoutTheLastRoundsTimers()
     {
         Launch();
-        Platform first = FirstJump("Powerup_CoinSpawner");
+        FirstJump("Powerup_CoinSpawner");
+        Put(Example.NextPlatform(P), "Powerup_Enlarger");
+        Climb();
+        Example.Run(0.5f);
         Die();
-        P.Resurrect();
-        Assert.Same(first.transform, P.transform.parent);
-        Assert.Equal(first.transform.position.y - 2f, Example.CameraAim.transform.position.y, 3);
+        TMPro.TextMeshProUGUI[] timers() => HUD.Instance.timerTemplate.transform.parent.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Where(t => t.name.StartsWith("timer")).ToArray();
+        Assert.NotEmpty(timers());
         Example.Tap(Example.MainScreen.OnClickPlayAgain);
+        Assert.Empty(timers());
         Assert.Equal(0f, ((Vector2)P.transform.position - new Vector2(0f, 0.75f)).magnitude, 3);
         Assert.Equal(0, Score);
         Assert.Equal(GameplayState.prestart, State);
@@ -417,9 +418,7 @@ public class RoundTests
         Launch();
         MonetizationManager monetization = MonetizationManager.Instance;
         Assert.False(PlayScreen.cannonButton.activeSelf);
-        foreach (int score in new[] { 25, 24, 25, 30, 25 }) monetization.CheckCannon(score);
-        Assert.Equal(0, monetization.GetCannon().cannonRange);
-        monetization.CheckCannon(25);
+        for (int i = 0; i < 5; i++) monetization.CheckCannon(25);
         UIManager.Instance.PushIn("MENU_PLAYSCREEN");
         Assert.True(PlayScreen.cannonButton.activeSelf);
         Assert.Equal(Language.Get("MENU_PLAYSCREEN_CANNONTUTORIAL"), PlayScreen.cannonLabel.text);

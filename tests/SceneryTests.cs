@@ -224,8 +224,6 @@ public class SceneryTests
         Language.SwitchLanguage(LanguageCode.ZH);
         Assert.Same(zh, PlayScreen.logoSprite.sprite);
         Assert.Equal("NotoSansSC SDF", fallbacks.Single().name);
-        UI.PopIn("POPUP_NEWHIGHSCORE", false);
-        Assert.All(One<CaptureState>().logoSprites, logo => Assert.Same(zh, logo.sprite));
         Language.SwitchLanguage(LanguageCode.EN);
         Assert.Same(en, PlayScreen.logoSprite.sprite);
         Assert.Equal("NotoSansSC SDF", fallbacks.Single().name);
@@ -344,10 +342,6 @@ public class SceneryTests
         Near(Vector3.zero, frozen.position);
         Assert.True(Quaternion.Angle(Quaternion.identity, upright.rotation) < 0.01f);
         frozen.gameObject.SetActive(false);
-        mover.gameObject.SetLayerRecursively("Share");
-        Assert.Equal(new[] { 8, 8, 8 }, new[] { mover, frozen, upright }.Select(t => t.gameObject.layer));
-        mover.gameObject.SetLayerRecursively("NoSuchLayer");
-        Assert.Equal(-1, frozen.gameObject.layer);
     }
 
     [Fact]

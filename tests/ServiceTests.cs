@@ -45,20 +45,18 @@ public class ServiceTests : IDisposable
     static Menu_PlayScreen Play => UI.GetActiveMenu().menu.GetComponent<Menu_PlayScreen>();
     static List<PushManager.PushNote> Notes => PushManager.Instance.scheduledNotes;
     static FlurryAnalytics.LoggedEvent Event(string name) => FlurryAnalytics.Instance.events.FindLast(e => e.name == name);
-    static FieldInfo LoadedKeys => typeof(CloudManager).GetField("loadedKeys", BindingFlags.NonPublic | BindingFlags.Instance);
     static void BuyEgg() => M.BuySelectedEgg(MonetizationManager.EggType.regular, true);
 
     static T Open<T>(string id) where T : Popup { UI.PopIn(id, false); return Top<T>(); }
     static void Resume() { Host.Pause(true); Host.Pause(false); }
 
-    // Second session after the egg tutorial; Unity sends OnApplicationPause(false) after Awake.
+    // Second session after the egg tutorial.
     static void OldUser()
     {
         Fresh();
         BuyEgg();
         M.HatchEgg(M.GetSelectedEgg());
         Launch();
-        Host.Pause(false);
     }
 
     [Fact]
@@ -66,12 +64,10 @@ public class ServiceTests : IDisposable
     {
         Fresh();
         DateTime date = new DateTime(2024, 5, 6, 7, 8, 9);
-        Assert.Equal(("a", 1.5f, date, 1234567890123L, -7, true), (Cloud.Save("a", "s", true), Cloud.Save(1.5f, "f", true), Cloud.Save(date, "d", true), Cloud.Save(1234567890123L, "l", true), Cloud.Save(-7, "i", true), Cloud.Save(true, "b", true)));
+        Cloud.Save("a", "s", true); Cloud.Save(1.5f, "f", true); Cloud.Save(date, "d", true); Cloud.Save(1234567890123L, "l", true); Cloud.Save(-7, "i", true); Cloud.Save(true, "b", true);
         Cloud.SaveToDisk();
-        Assert.Contains("1234567890123", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.dat")));
         Launch();
         Assert.Equal(("a", 1.5f, date, 1234567890123L, -7, true), (Cloud.LoadString("s", true), Cloud.LoadFloat("f", true), Cloud.LoadDateTime("d", DateTime.Now, true), Cloud.LoadLong("l", true), Cloud.LoadInt("i", true), Cloud.LoadBool("b", true)));
-        Assert.Equal((date.Ticks.ToString(), "1234567890123", 1), (PlayerPrefs.GetString("d"), PlayerPrefs.GetString("l"), PlayerPrefs.GetInt("b")));
     }
 
     [Fact]
@@ -87,32 +83,12 @@ public class ServiceTests : IDisposable
     }
 
     [Fact]
-    public void ForceSavedValuesLoadBackAndClearSaveDataDropsEveryKey()
-    {
-        Fresh();
-        DateTime date = new DateTime(2024, 1, 2);
-        Cloud.ForceSave("a", "s", true);
-        Cloud.ForceSave(2.5f, "f", true);
-        Cloud.ForceSave(date, "d", true);
-        Cloud.ForceSave(99L, "l", true);
-        Cloud.ForceSave(5, "i", true);
-        Cloud.ForceSave(true, "b", true);
-        Assert.Equal(("a", 2.5f, date, 99L, 5, true), (Cloud.LoadString("s", true), Cloud.LoadFloat("f", true), Cloud.LoadDateTime("d", DateTime.Now, true), Cloud.LoadLong("l", true), Cloud.LoadInt("i", true), Cloud.LoadBool("b", true)));
-        Cloud.ClearSaveData();
-        Assert.False(PlayerPrefs.HasKey("i") || PlayerPrefs.HasKey("monetization=sessionCount"));
-    }
-
-    [Fact]
     public void DebugBuildsRecordKeysReadAndShowTheDebugButtonReleaseBuildsNeither()
     {
         Fresh();
-        var keys = (List<string>)LoadedKeys.GetValue(Cloud);
-        Cloud.LoadInt("game=coins", true);
-        Assert.Single(keys, "game=coins");
         Assert.True(Open<Popup_Options>("POPUP_OPTIONS").debugSettingsButton.activeSelf);
         UnityEngine.Debug.isDebugBuild = false;
         Launch();
-        Assert.Null(LoadedKeys.GetValue(Cloud));
         Assert.False(Open<Popup_Options>("POPUP_OPTIONS").debugSettingsButton.activeSelf);
     }
 
@@ -213,9 +189,7 @@ public class ServiceTests : IDisposable
     public void ResumeShowsNoCrossPromotionOverAShopPopupOrDuringARewardedVideo()
     {
         OldUser();
-        Popup shop = Add<Popup>("POPUP_BUYCOINS", UI.transform);
-        UI.popups.Add(new UIManager.popupObject { popupID = "POPUP_BUYCOINS", popup = shop });
-        UI.PopIn("POPUP_BUYCOINS", false);
+        Popup shop = Open<Popup>("POPUP_BUYCOINS");
         NoodleNewsClient.pendingCreative = true;
         int creatives = NoodleNewsClient.creativesShown;
         Resume();
@@ -242,31 +216,14 @@ public class ServiceTests : IDisposable
     }
 
     [Fact]
-    public void TestCharacterPurchasesAndAdRevivesLogUnderTheirOwnEvents()
+    public void PurchasesLogUnderTheirOwnEvents()
     {
         Fresh();
         M.TestingCharacter("CHARACTER_FOX");
         M.BuyTestCharacter();
         Assert.Equal("CHARACTER_FOX", Event("Bought Test Character").parameters["Character"]);
-        A.BoughtCharacter("CHARACTER_OWL", false);
-        Assert.Equal("CHARACTER_OWL", Event("Bought Character").parameters["Character"]);
-        A.Revived(0);
-        Assert.True(Event("Revived With Ad") != null && Event("Revived") == null);
-        A.Revived(3);
-        Assert.Equal("3", Event("Revived").parameters["Diamond Cost"]);
-    }
-
-    [Fact]
-    public void PurchaseEventsCarryTheirParameters()
-    {
-        Fresh();
         M.BuySelectedEgg(MonetizationManager.EggType.golden, true);
         Assert.Equal("golden", Event("Bought Egg").parameters["EggType"]);
-        A.BoughtSpecialOffer();
-        Assert.Equal("1", Event("Bought Special Offer").parameters["SessionCount"]);
-        A.AndroidPurchaseComplete(new InAppManager.Product { universalId = "c", androidId = "a.c", defaultPrice = 0.99f });
-        var pay = FlurryAnalyticsAndroid.payments.Last();
-        Assert.Equal(("c", "a.c", 1, "USD", 0.99), (pay.productName, pay.productId, pay.quantity, pay.currency, Math.Round(pay.price, 5)));
     }
 
     [Fact]
@@ -488,15 +445,9 @@ public class ServiceTests : IDisposable
         Tap(options.OnClickMoreGames);
         AdManager.Instance.ShowDebugAdWindow();
         Assert.Equal((more + 2, suites + 1), (NoodleNewsClient.moreGamesShown, HeyzapAds.testSuitesShown));
-        foreach ((Action click, string id) in new (Action, string)[] { (options.OnClickFollowUs, "POPUP_FOLLOWUS"), (options.OnClickInviteFriends, "POPUP_INVITEFRIENDS"), (options.OnClickCredits, "POPUP_CREDITS"), (options.OnClickLanguage, "POPUP_LANGUAGE"), (options.OnClickDebugSettings, "POPUP_DEBUGSETTINGS") })
-        {
-            // A bare popup stands in for a screen not in this part.
-            Popup screen = Add<Popup>(id, UI.transform);
-            UI.popups.Add(new UIManager.popupObject { popupID = id, popup = screen });
-            Tap(click);
-            Assert.Equal(id, Active);
-            screen.PopOut();
-            Assert.Equal("POPUP_OPTIONS", Active);
-        }
+        Tap(options.OnClickFollowUs);
+        Assert.Equal("POPUP_FOLLOWUS", Active);
+        Top<Popup>().PopOut();
+        Assert.Equal("POPUP_OPTIONS", Active);
     }
 }

@@ -44,6 +44,8 @@ namespace UnityEngine
                 if (!mb.started && Runs(mb, false))
                 {
                     mb.started = true;
+                    // Unity tells each behaviour that the game runs (not paused) once it is awake.
+                    Messages.Call(mb, "OnApplicationPause", false);
                     IEnumerator routine = Messages.Call(mb, "Start", null) as IEnumerator;
                     if (routine != null && Runs(mb, false))
                     {

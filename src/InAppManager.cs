@@ -1,7 +1,7 @@
 /// <summary>
-/// In-app purchases; a bought product is logged by AnalyticsManager.
+/// Holds the in-app Product description; AnalyticsManager logs a bought product.
 /// </summary>
-public class InAppManager : Manager
+public class InAppManager
 {
     [System.Serializable]
     public class Product
@@ -10,12 +10,5 @@ public class InAppManager : Manager
         public string androidId;
         // In USD.
         public float defaultPrice;
-    }
-
-    public static InAppManager Instance { get; private set; }
-
-    public override void Initialize()
-    {
-        Instance = this;
     }
 }

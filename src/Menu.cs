@@ -23,10 +23,6 @@ public class Menu : MonoBehaviour
     {
     }
 
-    public virtual void LateTick()
-    {
-    }
-
     public void PushOut()
     {
         if (UIManager.Instance.GetActiveMenu().menu == this)

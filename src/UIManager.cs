@@ -86,12 +86,6 @@ public class UIManager : Manager
 
     void LateUpdate()
     {
-        Menu currentMenu = activeMenu.menu;
-        if (currentMenu != null)
-        {
-            currentMenu.LateTick();
-        }
-
         if (activePopup != null)
         {
             activePopup.popup.LateTick();

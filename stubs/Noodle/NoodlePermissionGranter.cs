@@ -1,6 +1,4 @@
 // Stand-in for the publisher's Android permission granter (the SDK is not available here).
-using System;
-
 public static class NoodlePermissionGranter
 {
     public enum NoodleAndroidPermission
@@ -8,11 +6,7 @@ public static class NoodlePermissionGranter
         WRITE_EXTERNAL_STORAGE
     }
 
-    public static void GrantPermission(NoodleAndroidPermission permission, Action<bool> callback = null)
+    public static void GrantPermission(NoodleAndroidPermission permission)
     {
-        if (callback != null)
-        {
-            callback(true);
-        }
     }
 }

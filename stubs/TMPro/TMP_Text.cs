@@ -6,14 +6,6 @@ namespace TMPro
     public abstract class TMP_Text : MaskableGraphic
     {
         public string text = string.Empty;
-        public TMP_FontAsset font;
-        public float fontSize = 36f;
-
-        public float alpha
-        {
-            get { return color.a; }
-            set { color.a = value; }
-        }
     }
 
     public class TextMeshProUGUI : TMP_Text

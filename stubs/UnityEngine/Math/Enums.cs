@@ -27,15 +27,7 @@ namespace UnityEngine
 
     public enum ForceMode2D
     {
-        Force = 0,
         Impulse = 1
-    }
-
-    public enum RigidbodyType2D
-    {
-        Dynamic = 0,
-        Kinematic = 1,
-        Static = 2
     }
 
     public enum FilterMode
@@ -52,15 +44,5 @@ namespace UnityEngine
     public enum RenderTextureFormat
     {
         Default = 7
-    }
-
-    public enum TextureWrapMode
-    {
-        Repeat = 0
-    }
-
-    public enum Space
-    {
-        Self = 1
     }
 }

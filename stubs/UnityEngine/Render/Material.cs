@@ -28,11 +28,8 @@ namespace UnityEngine
     {
         public Shader shader;
         public int renderQueue = 2000;
-        private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         private readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
         private readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-        private readonly HashSet<string> keywords = new HashSet<string>();
 
         public Material(Shader shader)
         {
@@ -45,48 +42,8 @@ namespace UnityEngine
             shader = source.shader;
             name = source.name;
             renderQueue = source.renderQueue;
-            floats = new Dictionary<string, float>(source.floats);
-            colors = new Dictionary<string, Color>(source.colors);
             vectors = new Dictionary<string, Vector4>(source.vectors);
             textures = new Dictionary<string, Texture>(source.textures);
-            keywords = new HashSet<string>(source.keywords);
-        }
-
-        public Color color
-        {
-            get { return colors.ContainsKey("_Color") ? colors["_Color"] : Color.white; }
-            set { colors["_Color"] = value; }
-        }
-
-        public Texture mainTexture
-        {
-            get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
-        }
-
-        public bool HasProperty(string name)
-        {
-            return floats.ContainsKey(name) || colors.ContainsKey(name) || vectors.ContainsKey(name) || textures.ContainsKey(name);
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            floats[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            return RenderSupport.Read(floats, name);
-        }
-
-        public void SetColor(string name, Color value)
-        {
-            colors[name] = value;
-        }
-
-        public Color GetColor(string name)
-        {
-            return RenderSupport.Read(colors, name);
         }
 
         public void SetVector(string name, Vector4 value)
@@ -102,16 +59,6 @@ namespace UnityEngine
         public Texture GetTexture(string name)
         {
             return RenderSupport.Read(textures, name);
-        }
-
-        public void EnableKeyword(string keyword)
-        {
-            keywords.Add(keyword);
-        }
-
-        public void DisableKeyword(string keyword)
-        {
-            keywords.Remove(keyword);
         }
     }
 }

@@ -44,12 +44,6 @@ namespace UnityEngine
             }
         }
 
-        public Material[] materials
-        {
-            get { return new Material[] { material }; }
-            set { material = value.Length > 0 ? value[0] : null; }
-        }
-
         public virtual Bounds bounds
         {
             get { return new Bounds(transform.position, Abs(transform.lossyScale)); }
@@ -86,27 +80,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
-        private Vector2 setSize;
-        private bool sizeSet;
-
-        public Vector2 size
-        {
-            get
-            {
-                if (sizeSet)
-                {
-                    return setSize;
-                }
-                return sprite != null ? (Vector2)sprite.bounds.size : Vector2.one;
-            }
-            set
-            {
-                setSize = value;
-                sizeSet = true;
-            }
-        }
 
         public override Bounds bounds
         {
@@ -136,33 +109,11 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        public Color startColor = Color.white;
-        public Color endColor = Color.white;
-        public float widthMultiplier = 1f;
-        private Vector3[] positions = new Vector3[0];
-
-        public int positionCount
-        {
-            get { return positions.Length; }
-            set { System.Array.Resize(ref positions, value); }
-        }
-
-        public void SetPosition(int index, Vector3 position)
-        {
-            positions[index] = position;
-        }
-
-        public void SetPositions(Vector3[] newPositions)
-        {
-            positions = (Vector3[])newPositions.Clone();
-        }
     }
 
     public class TrailRenderer : Renderer
     {
         public float time = 5f;
-        public bool emitting = true;
-        public float widthMultiplier = 1f;
         public Color startColor = Color.white;
         public Color endColor = Color.white;
 

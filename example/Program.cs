@@ -25,6 +25,7 @@ public static partial class Example
         PlayerPrefs.Save();
         Launch();
         Round(6);
+        TapEntry("FREE_GIFT");
         PlayAgain();
         Round(3);
         Print("saved: sessionCount " + MonetizationManager.Instance.sessionCount + ", highscore " + GameManager.Instance.GetHighscore() + ", coins " + GameManager.Instance.GetCoins());
@@ -125,6 +126,13 @@ public static partial class Example
     public static List<string> ShownEntries()
     {
         return MainScreen.entries.FindAll(e => e.root.activeSelf).ConvertAll(e => e.entryID);
+    }
+
+    /// <summary>A tap on the end screen's entry id.</summary>
+    public static void TapEntry(string id)
+    {
+        GameObject root = MainScreen.entries.Find(e => e.entryID == id).root;
+        Tap(() => MainScreen.OnClickEntry(root));
     }
 
     public static void Tap(Action click)

@@ -488,6 +488,95 @@ public class ProgressTests
         Example.PlayAgain();
         PlayRound();
         Assert.True(Main.loginAlternative.gameObject.activeSelf);
-        Assert.Equal("Log in with Facebook and get 50<nobr> </nobr><sprite name=coin>", ((Menu_MainScreen_Alternative_LoginFacebook)Main.loginAlternative).label.text);
+        var login = (Menu_MainScreen_Alternative_LoginFacebook)Main.loginAlternative;
+        Assert.Equal("Log in with Facebook and get 50<nobr> </nobr><sprite name=coin>", login.label.text);
+        int coins = G.GetCoins();
+        Example.Tap(login.OnClickLogin);
+        Assert.True(FacebookManager.Instance.IsLoggedIn());
+        Assert.Equal(coins + 50, G.GetCoins());
+    }
+
+    [Fact]
+    public void FreeGiftEntryGivesItsCoinsOnce()
+    {
+        Launch();
+        PlayRound();
+        Assert.Contains("FREE_GIFT", Example.ShownEntries());
+        int coins = G.GetCoins();
+        Example.TapEntry("FREE_GIFT");
+        Assert.Equal((coins + 10, 1), (G.GetCoins(), M.GetFreeGiftsRecieved()));
+        Assert.DoesNotContain("FREE_GIFT", Example.ShownEntries());
+    }
+
+    [Fact]
+    public void DailyGiftGivesTheStreakDaysCoinsOrItsCharacter()
+    {
+        Launch(("dailyRewardStartDate", Ticks(-1440 - 60)));
+        Example.TapEntry("DAILY_GIFT");
+        Assert.Equal(30, G.GetCoins());
+        Assert.True(M.GetNextDailyGift() > DateTime.Now.AddHours(23));
+        Launch(("dailyRewardStartDate", Ticks(-4 * 1440 - 60)));
+        Example.TapEntry("DAILY_GIFT");
+        Assert.True(G.GetCharacter("CHARACTER_OWL").isUnlocked);
+        Assert.Equal("POPUP_SHARECHARACTER", Popup);
+        Assert.Same(G.GetCharacter("CHARACTER_OWL"), G.GetSharedCharacter());
+    }
+
+    [Fact]
+    public void FreeCoinsForAWatchedVideoAndNoneForOneLeftEarly()
+    {
+        Launch(("nextVideoToWatch", Ticks(-1)), ("coinMultiplier", 2f));
+        HZIncentivizedAd.watchedToEnd = false;
+        Example.TapEntry("FREE_COINS");
+        Example.Run(0.1f);
+        Assert.Equal(0, G.GetCoins());
+        HZIncentivizedAd.watchedToEnd = true;
+        Example.TapEntry("FREE_COINS");
+        Example.Run(0.1f);
+        Assert.Equal(50, G.GetCoins());
+        Assert.Null(Entry("FREE_COINS"));
+    }
+
+    [Fact]
+    public void TrialCharacterIsBoughtWithDiamondsAndSharedOrSendsToTheDiamondShop()
+    {
+        Launch(("game=diamonds", 15));
+        M.TestingCharacter("CHARACTER_FOX");
+        M.characterCost = 20;
+        Example.TapEntry("BUY_CHARACTER");
+        Assert.Equal(("POPUP_BUYDIAMONDS", 15), (Popup, Diamonds));
+        Assert.False(G.GetCharacter("CHARACTER_FOX").isUnlocked);
+        M.characterCost = 10;
+        Example.TapEntry("BUY_CHARACTER");
+        Assert.Equal(("POPUP_SHARECHARACTER", 5, "CHARACTER_FOX"), (Popup, Diamonds, Selected));
+        Assert.True(G.GetCharacter("CHARACTER_FOX").isUnlocked);
+    }
+
+    [Fact]
+    public void OtherEntriesAndButtonsOpenTheirScreensAndMarkWhatWasDone()
+    {
+        Launch();
+        foreach (var (id, popup) in new[] { ("FOLLOW_US", "POPUP_FOLLOWUS"), ("INVITE_FRIENDS", "POPUP_INVITEFRIENDS"), ("STARTER_PACK", "POPUP_STARTERPACK"), ("COIN_DOUBLER", "POPUP_BUYCOINS") })
+        {
+            Example.TapEntry(id);
+            Assert.Equal(popup, Popup);
+        }
+        Example.TapEntry("RATE_GAME");
+        Assert.Equal(new[] { 1, 1, 1 }, new[] { "hasFollowedUs", "hasInvitedFriends", "hasRatedGameVersion" }.Select(k => PlayerPrefs.GetInt("monetization=" + k)));
+        Example.Tap(Main.OnClickAchievements);
+        Assert.Equal("POPUP_ACHIEVEMENTS", Popup);
+        Example.Tap(Main.OnClickShareGif);
+        Assert.Equal("POPUP_SHAREGIF", Popup);
+    }
+
+    [Fact]
+    public void EndScreenRemindsToBuyAnEggForTheFirstEmptySlot()
+    {
+        Launch(Egg(1, 2, -100, 2, 2, 2).Concat(Egg(0, 1, 0)).Append(("game=coins", 300)).ToArray());
+        M.ShouldRemindToBuyEgg();
+        M.ShouldRemindToBuyEgg();
+        UI.PushIn("MENU_MAINSCREEN");
+        Assert.Equal("POPUP_BUYEGG", Popup);
+        Assert.Same(M.GetEggs()[1], M.GetSelectedEgg());
     }
 }

@@ -357,6 +357,9 @@ public static partial class Example
             p.playback = capture.gifCaptureCamera.GetComponent<ShareGifPlayback>();
         });
         AddPopup<Popup_SkipHatchTime>("POPUP_SKIPHATCHTIMES");
+        AddPopup<Popup_UseCannon>("POPUP_USECANNON");
+        AddPopup<Popup_BuyEgg>("POPUP_BUYEGG");
+        UI.menus.Add(new UIManager.menuObject { menuID = "MENU_HATCHEGG", menu = Add<Menu_HatchEgg>("MENU_HATCHEGG", UI.transform) });
         // Screens whose content nothing in the code tells: plain popups that open and close.
         foreach (string id in new[] { "POPUP_STARTERPACK", "POPUP_SPECIALOFFER", "POPUP_BUYCOINS", "POPUP_BUYDIAMONDS", "POPUP_FOLLOWUS", "POPUP_INVITEFRIENDS", "POPUP_CREDITS", "POPUP_LANGUAGE", "POPUP_DEBUGSETTINGS" })
         {

@@ -15,7 +15,6 @@ public class ProgressTests
     static string Menu => UI.GetActiveMenu().menuID;
     static string Selected => G.GetSelectedCharacter(false).id;
     static string Entry(string id) => M.EntryRequirementsMet(id)?.entryID;
-    static void Missing(string id) => Assert.Contains("UIManager: no popup registered as " + id, Example.Trace);
     static UIManager UI => UIManager.Instance;
     static string Popup => UI.GetActivePopup()?.popupID;
     static Menu_PlayScreen PlayScreen => (Menu_PlayScreen)UI.menus[0].menu;
@@ -214,7 +213,7 @@ public class ProgressTests
     }
 
     [Fact]
-    public void EndScreenShowsTheEggsAndABoughtEggWaitsInTheFirstEmptySlot()
+    public void EndScreenShowsTheEggsAndAnEggBoughtThroughThePopupWaitsInItsSlot()
     {
         Launch(("game=coins", 300));
         PlayRound();
@@ -224,20 +223,25 @@ public class ProgressTests
         Assert.False(Eggs.eggs[0].buyWithCoinsLabel.gameObject.activeSelf);
         Eggs.OnClickBuyEgg(Eggs.eggs[2].root);
         Assert.Same(M.GetEggs()[2], M.GetSelectedEgg());
-        Missing("POPUP_BUYEGG");
+        var popup = (Popup_BuyEgg)UI.GetActivePopup().popup;
+        popup.OnClickGolden();
+        Assert.Equal("POPUP_BUYDIAMONDS", Popup);
+        UI.GetActivePopup().popup.PopOut();
+        Assert.Equal("POPUP_BUYEGG", Popup);
         Example.Run(0.5f);
-        M.BuySelectedEgg(EggType.regular, true);
-        UI.PushIn("MENU_MAINSCREEN");
-        Example.Frame();
-        var egg = Eggs.eggs[0];
+        int coins = G.GetCoins();
+        Example.Tap(popup.OnClickRegular);
+        Assert.Equal(coins - 250, G.GetCoins());
+        Assert.Equal("MENU_MAINSCREEN", Menu);
+        var egg = Eggs.eggs[2];
         Assert.Equal("Just Bought", egg.eggInstance.CurrentState);
         Assert.StartsWith("59:5", egg.timerLabel.text);
         Assert.True(egg.eggSlotAnimator.GetBool("Waiting"));
-        Assert.False(Eggs.eggs[2].eggInstance);
+        Assert.False(Eggs.eggs[0].eggInstance);
     }
 
     [Fact]
-    public void EggsScreenAnimatesEachEggOnceAndFollowsTheSlots()
+    public void EggsScreenAnimatesEachEggOnceAndHatchingUnlocksAndSharesACharacter()
     {
         Launch(Egg(0, 1, -120).Concat(Egg(1, 2, -5)).ToArray());
         PlayRound();
@@ -248,11 +252,13 @@ public class ProgressTests
         Assert.Equal("", ready.timerLabel.text);
         Assert.False(waiting.eggInstance.GetBool("ReadyToHatch"));
         Assert.StartsWith("09:5", waiting.timerLabel.text);
-        Eggs.OnClickHatchEgg(ready.root);
-        Assert.Contains("UIManager: no menu registered as MENU_HATCHEGG", Example.Trace);
-        M.HatchEgg(M.GetSelectedEgg());
-        UI.PushIn("MENU_MAINSCREEN");
-        Example.Frame();
+        Example.Tap(() => Eggs.OnClickHatchEgg(ready.root));
+        Assert.Equal("MENU_HATCHEGG", Menu);
+        Assert.Equal(2, G.GetCharactersUnlockedCount());
+        Assert.True(G.GetSharedCharacter().isUnlocked && Selected != G.GetSharedCharacter().id);
+        Assert.Equal(G.GetSharedCharacter().name, ((Popup_ShareCharacter)UI.GetActivePopup().popup).nameLabel.text);
+        UI.GetActivePopup().popup.PopOut();
+        Example.Tap(((Menu_HatchEgg)UI.GetActiveMenu().menu).OnClickContinue);
         Assert.False(ready.eggInstance);
         Assert.True(ready.eggSlotAnimator.GetBool("Purchaseable"));
     }

@@ -422,20 +422,27 @@ public class RoundTests
         UIManager.Instance.PushIn("MENU_PLAYSCREEN");
         Assert.True(PlayScreen.cannonButton.activeSelf);
         Assert.Equal(Language.Get("MENU_PLAYSCREEN_CANNONTUTORIAL"), PlayScreen.cannonLabel.text);
-        monetization.UsedCannon();
-        UIManager.Instance.PushIn("MENU_PLAYSCREEN");
-        Assert.Equal(Language.Get("MENU_PLAYSCREEN_CANNONINCREASE"), PlayScreen.cannonLabel.text);
-        for (int i = 0; i < 5; i++) monetization.CheckCannon(25);
-        UIManager.Instance.PushIn("MENU_PLAYSCREEN");
-        Assert.Equal("Cannon: 25", PlayScreen.cannonLabel.text);
-        PlayScreen.PushOut();
-        P.SkipToScore(25);
+        Example.Tap(PlayScreen.OnClickSkipTo);
+        var popup = (Popup_UseCannon)UIManager.Instance.GetActivePopup().popup;
+        Assert.Equal("Fly up 25 platforms for 50 coins", popup.rangeLabel.text);
+        popup.OnClickUse();
+        UIManager.Instance.GetActivePopup().popup.PopOut();
+        Assert.Same(popup, UIManager.Instance.GetActivePopup().popup);
+        GameManager.Instance.ChangeCoins(60, false);
+        Example.Tap(popup.OnClickUse);
+        Assert.Equal(10, GameManager.Instance.GetCoins());
+        Assert.False(UIManager.Instance.IsAnyMenuActive() || UIManager.Instance.IsAnyPopupActive());
         Example.Run(3f, () => P.GetComponent<BoxCollider2D>().enabled);
         Assert.InRange(P.transform.position.y, 75.4f, 76f);
         Assert.DoesNotContain("sfx_cannon_air_loop", MasterAudio.playing);
         Land();
         Assert.InRange(Score, 24, 25);
         Assert.Equal(GameplayState.playing, State);
+        UIManager.Instance.PushIn("MENU_PLAYSCREEN");
+        Assert.Equal(Language.Get("MENU_PLAYSCREEN_CANNONINCREASE"), PlayScreen.cannonLabel.text);
+        for (int i = 0; i < 5; i++) monetization.CheckCannon(25);
+        UIManager.Instance.PushIn("MENU_PLAYSCREEN");
+        Assert.Equal("Cannon: 25", PlayScreen.cannonLabel.text);
     }
 
     [Fact]

@@ -582,6 +582,8 @@ public class ProgressTests
         M.ShouldRemindToBuyEgg();
         M.ShouldRemindToBuyEgg();
         UI.PushIn("MENU_MAINSCREEN");
+        Assert.Equal("POPUP_ASKFORPUSH", Popup);
+        UI.GetActivePopup().popup.PopOut();
         Assert.Equal("POPUP_BUYEGG", Popup);
         Assert.Same(M.GetEggs()[1], M.GetSelectedEgg());
     }

@@ -1,5 +1,6 @@
 // The capture part of the Startup scene: the capture cameras draw the Share layer, a logo sits in
-// each capture root, and the GIF camera keeps the frames that the GIF popup plays back.
+// each capture root, and the GIF camera films the round for the recorder and keeps the frames
+// that the GIF popup plays back.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -17,6 +18,10 @@ public static partial class Example
         {
             capture.logoSprites.Add(Add<Image>("Logo", root.transform));
         }
-        capture.gifCaptureCamera.gameObject.AddComponent<ShareGifPlayback>().image = Add<RawImage>("Playback", capture.gifRoot.transform);
+        // The GIF camera follows the main camera and also draws the player and platforms (Default).
+        capture.gifCaptureCamera.transform.SetParent(CameraAim.cam.transform, false);
+        capture.gifCaptureCamera.cullingMask |= LayerMask.GetMask("Default");
+        capture.gifCaptureCamera.gameObject.AddComponent<ShareGifPlayback>();
+        Recorder.Instance.camera = capture.gifCaptureCamera;
     }
 }

@@ -355,6 +355,7 @@ public static partial class Example
         {
             p.dotTemplate = Add<UnityEngine.UI.Image>("Fill", Add<Transform>("Dot", Add<Transform>("Dots", p.transform)));
             p.playback = capture.gifCaptureCamera.GetComponent<ShareGifPlayback>();
+            p.playback.image = Add<UnityEngine.UI.RawImage>("Playback", p.transform);
         });
         AddPopup<Popup_SkipHatchTime>("POPUP_SKIPHATCHTIMES");
         // Screens whose content nothing in the code tells: plain popups that open and close.

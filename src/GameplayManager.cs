@@ -12,6 +12,7 @@ public class GameplayManager : Manager
 
     private Player player;
     private Rigidbody2D playerRigidbody;
+    private CaptureState captureState;
     private int score;
     private int powerupsUsed;
 
@@ -24,6 +25,7 @@ public class GameplayManager : Manager
     {
         player = GameManager.Instance.renderInfo.player;
         playerRigidbody = player.GetComponent<Rigidbody2D>();
+        captureState = FindObjectOfType<CaptureState>();
         player.Setup();
         LevelManager.Instance.Restart();
         SetState(GameplayState.prestart);
@@ -63,6 +65,13 @@ public class GameplayManager : Manager
         {
             case GameplayState.playing:
                 AnalyticsManager.Instance.PlayStarted();
+                // The round is recorded for the share GIF, from the first jump to the fall.
+                captureState.SetState(CaptureState.State.gif);
+                Recorder.Instance.Record();
+                break;
+            case GameplayState.died:
+                Recorder.Instance.Pause();
+                captureState.DisableGifCamera();
                 break;
             case GameplayState.endSession:
                 EndSession();

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using DarkTonic.MasterAudio;
 using KHD;
 using UnityEngine;
@@ -11,7 +13,7 @@ using Xunit;
 
 public class CaptureTests
 {
-    static string GifUrl => "https://giphy.com/gifs/" + Path.GetFileNameWithoutExtension(Png);
+    static string GifUrl => "https://giphy.com/gifs/" + Convert.ToHexStringLower(SHA256.HashData(File.ReadAllBytes(Recorder.Instance.savedPath)), 0, 8);
     static string Png => Application.persistentDataPath + "/FluffyJump.png";
     static CaptureState Capture => UnityEngine.Object.FindObjectOfType<CaptureState>();
     static int Share => LayerMask.NameToLayer("Share");
@@ -191,9 +193,7 @@ public class CaptureTests
     public void ShareGifPopupSavesTheRecordingPlaysItAndSharesTheUploadedLink()
     {
         Launch();
-        Recorder.Instance.State = RecorderState.Recording;
-        Example.Run(0.5f);
-        Recorder.Instance.State = RecorderState.None;
+        Example.Round(1);
         Popup_ShareGif popup = SavedGif();
         Assert.IsType<RenderTexture>(Capture.gifCaptureCamera.GetComponent<ShareGifPlayback>().image.texture);
         Assert.False(popup.loadingAnimator.GetBool("Active"));
@@ -205,6 +205,32 @@ public class CaptureTests
         Assert.Equal(Recorder.Instance.savedPath, GIPHYManager.Instance.uploadedPath);
         Assert.Equal(GifUrl, Sharing.lastShown.URL);
         Assert.Equal(1, Logged("Shared Gif"));
+    }
+
+    [Fact]
+    public void ARoundRecordsUntilTheFallAndItsGifIsSavedUploadedByContentAndShared()
+    {
+        Launch();
+        Player player = GameManager.Instance.renderInfo.player;
+        Example.Tap(Example.UI.GetActiveMenu().menu.GetComponent<Menu_PlayScreen>().OnClickJump);
+        Assert.Equal(RecorderState.Recording, Recorder.Instance.State);
+        Assert.True(Capture.gifCaptureCamera.enabled);
+        int recording = 0;
+        Example.Run(60f, () => GameplayManager.Instance.GetState() == GameplayState.endSession, () =>
+        {
+            recording += Recorder.Instance.State == RecorderState.Recording ? 1 : 0;
+            if (!player.isInAir) Input.SetTouches(new Touch { phase = TouchPhase.Ended });
+        });
+        Assert.Equal(RecorderState.Paused, Recorder.Instance.State);
+        Assert.False(Capture.gifCaptureCamera.enabled);
+        Popup_ShareGif popup = SavedGif();
+        byte[] gif = File.ReadAllBytes(Recorder.Instance.savedPath);
+        Assert.Equal("GIF89a", Encoding.ASCII.GetString(gif, 0, 6));
+        // A frame every 4 host frames (15 a second), the last 45 kept.
+        Assert.Equal(Math.Min(45, recording / 4), Enumerable.Range(0, gif.Length - 2).Count(i => gif[i] == 0x21 && gif[i + 1] == 0xF9 && gif[i + 2] == 4));
+        Example.Tap(popup.OnClickShare);
+        Example.Frame();
+        Assert.Equal(GifUrl, Sharing.lastShown.URL);
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 // Stand-in for the GIPHY upload plugin's GIPHYManager (the plugin is not available here).
 using System;
 using System.IO;
+using System.Security.Cryptography;
 using UnityEngine;
 
 public class GIPHYManager
@@ -15,11 +16,14 @@ public class GIPHYManager
     float progress;
     string url = string.Empty;
     bool failed;
+    byte[] gif;
 
-    // The upload takes frames: half done on the next frame, complete on the one after.
+    // The upload takes frames: half done on the next frame, complete on the one after. The file
+    // is read now; a missing one fails.
     public void uploadGIF(string path)
     {
         uploadedPath = path;
+        gif = File.Exists(path) ? File.ReadAllBytes(path) : null;
         progress = 0f;
         Host.later.Add(Step);
     }
@@ -32,9 +36,10 @@ public class GIPHYManager
             Host.later.Add(Step);
             return;
         }
-        failed = failUploads;
+        failed = failUploads || gif == null;
         progress = 1f;
-        url = failed ? string.Empty : "https://giphy.com/gifs/" + Path.GetFileNameWithoutExtension(uploadedPath);
+        // GIPHY's id for the upload: here the start of the file's SHA-256.
+        url = failed ? string.Empty : "https://giphy.com/gifs/" + Convert.ToHexStringLower(SHA256.HashData(gif), 0, 8);
         if (onUploadComplete != null)
         {
             onUploadComplete();

@@ -363,6 +363,7 @@ public static partial class Example
         {
             p.dotTemplate = Add<UnityEngine.UI.Image>("Fill", Add<Transform>("Dot", Add<Transform>("Dots", p.transform)));
             p.playback = capture.gifCaptureCamera.GetComponent<ShareGifPlayback>();
+            p.playback.image = Add<UnityEngine.UI.RawImage>("Playback", p.transform);
         });
         AddPopup<Popup_SkipHatchTime>("POPUP_SKIPHATCHTIMES");
         AddPopup<Popup_UseCannon>("POPUP_USECANNON");

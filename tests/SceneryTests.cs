@@ -194,10 +194,11 @@ public class SceneryTests
         Tap(PlayScreen.OnClickJump);
         UI.PopIn("POPUP_OPTIONS", false);
         Run(0.5f);
-        Assert.False(Bloomed());
-        Recorder.Instance.State = RecorderState.Recording;
+        // The round is recorded, which keeps bloom on; once paused it fades out.
         Assert.True(Bloomed());
-        Recorder.Instance.State = RecorderState.None;
+        Recorder.Instance.Pause();
+        Run(2f);
+        Assert.False(Bloomed());
     }
 
     [Fact]

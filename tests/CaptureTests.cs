@@ -73,6 +73,7 @@ public class CaptureTests
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<PoolObject>(), p => p.name.StartsWith("Particle_ConfettiPopup"));
         Assert.True(Capture.captureCamera.enabled && Capture.highscoreRoot.activeSelf);
         Assert.Equal(Screen.height, popup.frame.target.texture.height);
+        Assert.Same(Example.CameraAim.cam, popup.frame.grabCamera);
         File.Delete(Png);
         Example.Tap(popup.OnClickShare);
         Assert.Null(Sharing.lastShown);
@@ -123,6 +124,12 @@ public class CaptureTests
         Open<Popup_NewHighscore>("POPUP_NEWHIGHSCORE");
         Example.Tap(popup.OnClickShare);
         Assert.True(File.Exists(Png));
+        // Closed before its share went out: the next popup shares nothing untapped.
+        popup.OnClickClose();
+        Sharing.lastShown = null;
+        Open<Popup_NewHighscore>("POPUP_NEWHIGHSCORE");
+        Example.Run(0.1f);
+        Assert.Null(Sharing.lastShown);
     }
 
     [Fact]

@@ -103,8 +103,9 @@ public class GameManager : Manager
 
         LoadCharacters(true);
         selectedCharacterId = CloudManager.Instance.LoadString("game=selectedCharacter", true);
-        // A first session has nothing saved and starts with the first character.
-        if (GetCharacter(selectedCharacterId) == null)
+        // A first session has nothing saved and starts with the first character, as does a
+        // session after a trial whose character is still locked.
+        if (GetCharacter(selectedCharacterId) == null || !GetCharacter(selectedCharacterId).isUnlocked)
         {
             selectedCharacterId = characters[0].id;
         }

@@ -183,6 +183,11 @@ public class ProgressTests
         Assert.True(G.GetCharacter("CHARACTER_FOX").isUnlocked);
         Assert.Equal("CHARACTER_FOX", Selected);
         Assert.True(M.GetTestsLeft() < 0);
+        // A launch in the middle of a trial starts with the first character.
+        Main.TestCharacter("CHARACTER_OWL");
+        Rounds(1);
+        Example.Launch();
+        Assert.Equal("CHARACTER_CHICK", Selected);
     }
 
     [Fact]

@@ -23,6 +23,8 @@ public class Menu_MainScreen : Menu
     public int entryAmount = 3;
     public int maxEntryHeight = 3;
 
+    int remindAskedAtPlayCount = -1;
+
     public override void Setup()
     {
         base.Setup();
@@ -40,7 +42,11 @@ public class Menu_MainScreen : Menu
         ShowAlternative(loginAlternative, offered.Contains("LOGIN_WITH_FACEBOOK"));
 
         // The reminder offers an egg for the first empty slot once the screen's popups are done.
-        if (MonetizationManager.Instance.ShouldRemindToBuyEgg())
+        // It is asked once per round, not again on a return from a popup.
+        int playCount = MonetizationManager.Instance.GetPlayCount();
+        bool askedThisRound = playCount == remindAskedAtPlayCount;
+        remindAskedAtPlayCount = playCount;
+        if (!askedThisRound && MonetizationManager.Instance.ShouldRemindToBuyEgg())
         {
             MonetizationManager.Instance.SelectEgg(System.Array.Find(MonetizationManager.Instance.GetEggs(), egg => egg.eggType == MonetizationManager.EggType.empty));
             UIManager.Instance.PopIn("POPUP_BUYEGG", true);

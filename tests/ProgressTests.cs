@@ -583,12 +583,18 @@ public class ProgressTests
     [Fact]
     public void EndScreenRemindsToBuyAnEggForTheFirstEmptySlot()
     {
-        Launch(Egg(1, 2, -100, 2, 2, 2).Concat(Egg(0, 1, 0)).Append(("game=coins", 300)).ToArray());
-        M.ShouldRemindToBuyEgg();
-        M.ShouldRemindToBuyEgg();
+        Launch(Egg(1, 2, -100, 2, 2, 2).Concat(Egg(0, 1, 0)).Append(("game=coins", 300)).Append(("freeGiftsRecieved", 1)).ToArray());
         UI.PushIn("MENU_MAINSCREEN");
         Assert.Equal("POPUP_ASKFORPUSH", Popup);
         UI.GetActivePopup().popup.PopOut();
+        // A return from a popup to the same round's end screen is not a round.
+        Eggs.OnClickBuyEgg(Eggs.eggs[2].root);
+        ((Popup_BuyEgg)UI.GetActivePopup().popup).OnClickClose();
+        Rounds(1);
+        UI.PushIn("MENU_MAINSCREEN");
+        Assert.Null(Popup);
+        Rounds(1);
+        UI.PushIn("MENU_MAINSCREEN");
         Assert.Equal("POPUP_BUYEGG", Popup);
         Assert.Same(M.GetEggs()[1], M.GetSelectedEgg());
     }

@@ -16,6 +16,7 @@ public class ShareGifPlayback : MonoBehaviour
     List<RenderTexture> frames = new List<RenderTexture>();
     float timer;
     bool playing;
+    bool wasRecording;
 
     public void Setup()
     {
@@ -27,8 +28,15 @@ public class ShareGifPlayback : MonoBehaviour
     {
         timer += Time.deltaTime;
 
-        if (Recorder.Instance.State == RecorderState.Recording)
+        bool isRecording = Recorder.Instance.State == RecorderState.Recording;
+        if (isRecording)
         {
+            // A new recording drops the frames of the last one.
+            if (!wasRecording)
+            {
+                frames.Clear();
+                timer = 0f;
+            }
             playing = false;
             if (timer >= 1f / framesPerSecond)
             {
@@ -40,6 +48,7 @@ public class ShareGifPlayback : MonoBehaviour
         {
             image.texture = frames[(int)(timer * framesPerSecond) % frames.Count];
         }
+        wasRecording = isRecording;
     }
 
     void Grab()

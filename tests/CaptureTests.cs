@@ -45,6 +45,13 @@ public class CaptureTests
         return popup;
     }
 
+    // Graphic control blocks, one per frame of the saved GIF.
+    static int GifFrames()
+    {
+        byte[] gif = File.ReadAllBytes(Recorder.Instance.savedPath);
+        return Enumerable.Range(0, gif.Length - 2).Count(i => gif[i] == 0x21 && gif[i + 1] == 0xF9 && gif[i + 2] == 4);
+    }
+
     static int Logged(string name) => FlurryAnalytics.Instance.events.Count(e => e.name == name);
 
     static void Closed(Action share)
@@ -200,9 +207,15 @@ public class CaptureTests
     public void ShareGifPopupSavesTheRecordingPlaysItAndSharesTheUploadedLink()
     {
         Launch();
-        Example.Round(1);
+        Example.Round(10);
+        Example.PlayAgain();
+        Example.Round(0);
         Popup_ShareGif popup = SavedGif();
-        Assert.IsType<RenderTexture>(Capture.gifCaptureCamera.GetComponent<ShareGifPlayback>().image.texture);
+        // The preview loops this round's frames alone, as many as the GIF holds.
+        RawImage preview = Capture.gifCaptureCamera.GetComponent<ShareGifPlayback>().image;
+        var shown = new HashSet<Texture>();
+        Example.Run(3f, null, () => shown.Add(preview.texture));
+        Assert.Equal(GifFrames(), shown.Count);
         Assert.False(popup.loadingAnimator.GetBool("Active"));
         Example.Tap(popup.OnClickShare);
         Assert.Equal(0.5f, popup.uploadProgressBar.fillAmount);
@@ -231,10 +244,9 @@ public class CaptureTests
         Assert.Equal(RecorderState.Paused, Recorder.Instance.State);
         Assert.False(Capture.gifCaptureCamera.enabled);
         Popup_ShareGif popup = SavedGif();
-        byte[] gif = File.ReadAllBytes(Recorder.Instance.savedPath);
-        Assert.Equal("GIF89a", Encoding.ASCII.GetString(gif, 0, 6));
+        Assert.Equal("GIF89a", Encoding.ASCII.GetString(File.ReadAllBytes(Recorder.Instance.savedPath), 0, 6));
         // A frame every 4 host frames (15 a second), the last 45 kept.
-        Assert.Equal(Math.Min(45, recording / 4), Enumerable.Range(0, gif.Length - 2).Count(i => gif[i] == 0x21 && gif[i + 1] == 0xF9 && gif[i + 2] == 4));
+        Assert.Equal(Math.Min(45, recording / 4), GifFrames());
         Example.Tap(popup.OnClickShare);
         Example.Frame();
         Assert.Equal(GifUrl, Sharing.lastShown.URL);

@@ -80,6 +80,7 @@ public class AdManager : Manager {
             if (adState.Equals("audio_finished") || adState.Equals("hide"))
             {
                 UnMuteSound();
+                showingRewardedVideo = false;
             }
             
         });               
@@ -112,7 +113,7 @@ public class AdManager : Manager {
         // clears _didNoodleNewsMuteMixer first.
         if (didShowNoodleNews)
         {
-            if (_didNoodleNewsMuteMixer == true)
+            if (_didNoodleNewsMuteMixer == false)
             {
                 didShowNoodleNews = false;
                 UnMuteSound();

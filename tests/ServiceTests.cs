@@ -18,7 +18,7 @@ public class ServiceTests : IDisposable
     public void Dispose()
     {
         HZIncentivizedAd.available = HZIncentivizedAd.watchedToEnd = HZInterstitialAd.available = Social.authenticationSucceeds = UnityEngine.Debug.isDebugBuild = true;
-        NoodleNewsClient.pendingCreative = FB.loginCancelled = MasterAudio.MixerMuted = MasterAudio.PlaylistsMuted = false;
+        NoodleNewsClient.staysOpen = NoodleNewsClient.pendingCreative = FB.loginCancelled = MasterAudio.MixerMuted = MasterAudio.PlaylistsMuted = false;
         Social.reportedProgress.Clear();
         FB.LogOut();
         FB.friends.Clear();
@@ -120,7 +120,7 @@ public class ServiceTests : IDisposable
         HZIncentivizedAd.available = true;
         HZIncentivizedAd.watchedToEnd = false;
         Tap(popup.OnClickAd);
-        Assert.Equal((shown + 1, 0, false), (HZIncentivizedAd.shown, M.GetSelectedEgg().skipMinutesEarned, MasterAudio.MixerMuted));
+        Assert.Equal((shown + 1, 0, false, false), (HZIncentivizedAd.shown, M.GetSelectedEgg().skipMinutesEarned, MasterAudio.MixerMuted, AdManager.Instance.IsShowingRewardedVideo()));
     }
 
     [Fact]
@@ -183,6 +183,14 @@ public class ServiceTests : IDisposable
         Frame();
         Resume();
         Assert.Equal(creatives + 2, NoodleNewsClient.creativesShown);
+        // A muting creative that stays open keeps the sound off past the next tick.
+        NoodleNewsClient.staysOpen = NoodleNewsClient.pendingCreative = true;
+        Frame();
+        Resume();
+        Frame();
+        Assert.True(MasterAudio.MixerMuted);
+        NoodleNewsClient.CloseCreative();
+        Assert.False(MasterAudio.MixerMuted);
     }
 
     [Fact]

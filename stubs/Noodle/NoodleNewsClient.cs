@@ -6,6 +6,8 @@ public static class NoodleNewsClient
     public static bool pendingCreative;
     public static bool creativeMutesAudio = true;
     public static bool positiveAction;
+    // Set by a test: a creative stays on screen until the test's own CloseCreative call.
+    public static bool staysOpen;
     public static int creativesShown;
     public static int moreGamesShown;
 
@@ -29,6 +31,14 @@ public static class NoodleNewsClient
         {
             OnWillShowCreative(creativeMutesAudio);
         }
+        if (!staysOpen)
+        {
+            CloseCreative();
+        }
+    }
+
+    public static void CloseCreative()
+    {
         if (OnDidDismissCreative != null)
         {
             OnDidDismissCreative(positiveAction);

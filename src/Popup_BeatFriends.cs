@@ -21,9 +21,10 @@ public class Popup_BeatFriends : Popup
 
         for (int i = 0; i < amount; i++)
         {
-            // Clones are not parented here; they are tracked in entries so OnDisable can destroy
-            // them.
+            // Clones go beside the template in the popup; they are tracked in entries so OnDisable
+            // can destroy them.
             Popup_BeatFriends_Entry entry = Instantiate(entryTemplate) as Popup_BeatFriends_Entry;
+            entry.transform.SetParent(entryTemplate.transform.parent, false);
 
             Texture friendImage = null;
             if (!string.IsNullOrEmpty(beatenScores[i].id))

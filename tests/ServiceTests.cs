@@ -395,6 +395,7 @@ public class ServiceTests : IDisposable
         var popup = Top<Popup_BeatFriends>();
         var rows = UnityEngine.Object.FindObjectsOfType<Popup_BeatFriends_Entry>().Where(e => e != popup.entryTemplate).ToList();
         Assert.Equal(new[] { "Ann", "Bob", "Cy", "Di", "Ed" }, rows.Select(r => r.nameLabel.text).OrderBy(n => n));
+        Assert.All(rows, r => Assert.Same(popup.transform, r.transform.parent));
         Assert.Same(fallback, rows.Single(r => r.nameLabel.text == "Ann").profile.texture);
         Assert.Same(Fb.friendImages["b"], rows.Single(r => r.nameLabel.text == "Bob").profile.texture);
         Tap(popup.OnClickShare);

@@ -124,6 +124,11 @@ public class SceneryTests
         trees.position = new Vector3(0f, -40f, 20f);
         Frame();
         Assert.Equal(-20f, trees.position.y, 3);
+        // A perspective camera measures the view at the cloud's distance from it.
+        cam.orthographic = false;
+        cloud.position = new Vector3(-1.8f, cam.transform.position.y - 40f, 30f);
+        Frame();
+        Assert.Equal(cam.ViewportToWorldPoint(new Vector3(0f, 1f, 30f - cam.transform.position.z)).y + 1f, cloud.position.y, 3);
     }
 
     [Fact]

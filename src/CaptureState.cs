@@ -33,9 +33,9 @@ public class CaptureState : MonoBehaviour
 
         float scaleFactor = Screen.width / 1536f;
         int squareSize = Mathf.RoundToInt(1000f * scaleFactor);
-        captureCamera.rect = new Rect(Screen.width * 0.5f - (squareSize * 0.5f), Screen.height * 0.5f - (squareSize * 0.5f), squareSize, squareSize);
+        captureCamera.pixelRect = new Rect(Screen.width * 0.5f - (squareSize * 0.5f), Screen.height * 0.5f - (squareSize * 0.5f), squareSize, squareSize);
 
-        gifCaptureCamera.rect = new Rect(0, 0, Screen.width, Screen.height);
+        gifCaptureCamera.pixelRect = new Rect(0, 0, Screen.width, Screen.height);
     }
 
     public void SetState(State state, Rect? cameraRect = null)

@@ -17,6 +17,7 @@ public class Popup_ShareCharacter : Popup {
     public GameObject logo;
 	private ResourceManager.ResourceObject characterResource;
 	private GameObject characterInstance;
+	private GameObject characterBackground;
 
 	private CaptureState captureState;
 	private string filename;
@@ -31,6 +32,7 @@ public class Popup_ShareCharacter : Popup {
 		{
 			captureState.SetState(CaptureState.State.disabled);
 		}
+		Destroy(characterBackground);
 		// The loaded resource is handed back only when the load callback has run; a load still
 		// pending at disable is not reset.
 		if (characterInstance)
@@ -112,8 +114,8 @@ public class Popup_ShareCharacter : Popup {
 		// Instantiante character
 		ResourceManager.Instance.GetResource("Characters/" + sharedCharacter.asset, characterRoot, 440, Vector3.zero, true, CharacterLoaded);
 		
-		// Each Setup creates a new background under iconRoot.
-		GameObject characterBackground = Instantiate(Resources.Load("Backgrounds/Icon_" + sharedCharacter.background, typeof(GameObject))) as GameObject;
+		// Each Setup creates a new background under iconRoot; OnDisable destroys it.
+		characterBackground = Instantiate(Resources.Load("Backgrounds/Icon_" + sharedCharacter.background, typeof(GameObject))) as GameObject;
 		characterBackground.transform.SetParent(iconRoot);
         // The background and the character go on the Share layer so the capture camera draws them.
         characterBackground.SetLayerRecursively("Share");
@@ -179,6 +181,7 @@ public class Popup_ShareCharacter : Popup {
 		Destroy(tempTexture);
 		
 		byte[] bytes = finalTexture.EncodeToPNG();
+		Destroy(finalTexture);
 		File.WriteAllBytes(filename, bytes);
 	}
 }

@@ -144,6 +144,8 @@ public class CaptureTests
     {
         Launch();
         CaptureState capture = Capture;
+        // Awake gives the capture camera a square of 1000 px at width 1536, and the GIF camera the screen.
+        Assert.Equal((703f, 1080f), (capture.captureCamera.pixelRect.width, capture.gifCaptureCamera.pixelRect.width));
         Language.SwitchLanguage(LanguageCode.ZH);
         try { capture.SetState(CaptureState.State.gifPalette); } finally { Language.SwitchLanguage(LanguageCode.EN); }
         Assert.True(capture.gifCaptureCamera.enabled && capture.gifRoot.activeSelf && capture.gifPaletteRoot.activeSelf);
@@ -181,7 +183,7 @@ public class CaptureTests
         Assert.Equal(Png, Sharing.lastShown.ImagePath);
         Assert.Equal("CHARACTER_FISH", FlurryAnalytics.Instance.events.Single(e => e.name == "Shared Character").parameters["Character"]);
         Example.Tap(popup.OnClickClose);
-        Assert.True(model == null);
+        Assert.True(model == null && icon == null);
         Assert.False(Capture.captureCamera.enabled || Capture.characterRoot.activeSelf);
     }
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
+using System.Globalization;
 
 public class MonetizationManager : Manager
 {
@@ -992,7 +993,7 @@ public class MonetizationManager : Manager
     {
         try
         {
-            latestGameVersionPlayed = float.Parse(Application.version);
+            latestGameVersionPlayed = float.Parse(Application.version, CultureInfo.InvariantCulture);
         }
         catch (Exception e)
         {
@@ -1080,17 +1081,20 @@ public class MonetizationManager : Manager
                 eggSlots[i].eggType = EggType.empty;
             }
         }
+        // Read with a dot as the decimal mark whatever the device's language; a version that is no
+        // plain number, such as 1.2.3, reads as 0 and never counts as newer.
+        float.TryParse(Application.version, NumberStyles.Float, CultureInfo.InvariantCulture, out float gameVersion);
         hasRatedGameVersion = CloudManager.Instance.LoadBool("monetization=hasRatedGameVersion", true);
         // Compares against the version saved last session. SetGameVersionPlayed runs only at the
         // end of this method, so it must stay after these checks. Otherwise an update would no
         // longer reset the rate and invite flags.
-        if (latestGameVersionPlayed < float.Parse(Application.version) && !reload)
+        if (latestGameVersionPlayed < gameVersion && !reload)
         {
             hasRatedGameVersion = false;
             CloudManager.Instance.ForceSave(hasRatedGameVersion, "monetization=hasRatedGameVersion", true);
         }
         hasInvitedFriends = CloudManager.Instance.LoadBool("monetization=hasInvitedFriends", true);
-        if (latestGameVersionPlayed < float.Parse(Application.version) && !reload)
+        if (latestGameVersionPlayed < gameVersion && !reload)
         {
             hasInvitedFriends = false;
             CloudManager.Instance.ForceSave(hasInvitedFriends, "monetization=hasInvitedFriends", true);
@@ -1101,7 +1105,7 @@ public class MonetizationManager : Manager
             isTestingCharacter = false;
             hasOfferedSpecialThisSession = false;
             hasLoggedInToFacebook = CloudManager.Instance.LoadBool("monetization=hasLoggedInToFacebook", false);
-            if (latestGameVersionPlayed < float.Parse(Application.version)) {
+            if (latestGameVersionPlayed < gameVersion) {
                 gameWasUpdated = true;
             } else {
                 gameWasUpdated = false;

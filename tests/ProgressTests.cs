@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Facebook.Unity;
 using Heyzap;
@@ -82,6 +83,17 @@ public class ProgressTests
         Assert.Equal(2, M.sessionCount);
         Example.Launch();
         Assert.False(M.gameWasUpdated);
+        // A French device reads 1.1 as a newer version; 1.2.3 is no plain number and is not.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+        Application.version = "1.1";
+        Example.Launch();
+        Assert.True(M.gameWasUpdated);
+        Application.version = "1.2.3";
+        Example.Launch();
+        Assert.False(M.gameWasUpdated);
+        CultureInfo.CurrentCulture = culture;
+        Application.version = "1.0";
     }
 
     [Fact]

@@ -291,8 +291,8 @@ public class Player : MonoBehaviour {
 			playerAnimator.Play("Jump", 0, 0f);
 			playerAnimator.SetBool("Jump", true);
 		}
-		// The impulse is always straight up in world space, with a fixed strength of 22.
-		playerRigidbody.AddForce(new Vector2(0f, 22f), ForceMode2D.Impulse);
+		// The impulse follows the player's up axis, the way it faces, with a fixed strength of 22.
+		playerRigidbody.AddForce((Vector2)transform.up * 22f, ForceMode2D.Impulse);
 		playerCollider.enabled = false;
 		MasterAudio.PlaySound("sfx_player_jump");
 	}

@@ -184,6 +184,9 @@ public class RoundTests
         Land();
         Assert.Equal(new[] { "sfx_player_ouch" }, MasterAudio.played);
         Assert.Equal(2, Score);
+        // Still tilted to the left, the player jumps up and to the left.
+        Jump();
+        Assert.True(Body.velocity.x < -5f);
     }
 
     [Fact]

@@ -181,6 +181,13 @@ public class BloomOptimized : MonoBehaviour
             tempTexture.DiscardContents();
             RenderTexture.ReleaseTemporary(tempTexture);
         }
+        // Released above: Disable must not release it again.
+        tempTexture = null;
+    }
+
+    private void OnDestroy()
+    {
+        Destroy(result);
     }
 
     public void Disable()

@@ -173,9 +173,8 @@ public class Menu_MainScreen_Alternative_Eggs : Menu_MainScreen_Alternative
                     string minutesText;
                     if (remainingTime.TotalMinutes >= 10)
                     {
-                        // Only the Minutes component is shown, so any whole hours are dropped from
-                        // the label.
-                        minutesText = Mathf.FloorToInt((float)remainingTime.Minutes).ToString();
+                        // Whole minutes include any hours, e.g. 1 hour 5 minutes shows as 65.
+                        minutesText = Mathf.FloorToInt((float)remainingTime.TotalMinutes).ToString();
                     }
                     else
                     {

@@ -170,6 +170,7 @@ public class Popup_NewHighscore : Popup {
 		Destroy(tempTexture);
 		
 		byte[] bytes = finalTexture.EncodeToPNG();
+		Destroy(finalTexture);
 		// Overwrites the same file each time; the share character popup writes to the same path.
 		File.WriteAllBytes(filename, bytes);
 	}

@@ -144,8 +144,9 @@ public class Popup_ShareGif : Popup {
 	{
         NoodlePermissionGranter.GrantPermission(NoodlePermissionGranter.NoodleAndroidPermission.WRITE_EXTERNAL_STORAGE);
 
-		// Taps are ignored while saving or during the two ticks after the file is saved.
-		if (!saving && shareFrameSkip == 0)
+		// Taps are ignored while saving or uploading, and during the two ticks after the file is
+		// saved.
+		if (!saving && !uploading && shareFrameSkip == 0)
 		{
 			// A failed upload is retried; a successful one goes straight to sharing the stored
 			// link.

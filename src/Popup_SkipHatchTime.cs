@@ -49,10 +49,10 @@ public class Popup_SkipHatchTime : Popup {
 		{
 			string minutes;
 			string seconds;
-			// Only the Minutes component is shown, so hours drop out: 1h05m30s shows 05:30.
+			// Whole minutes include the hours: 1h05m30s shows 65:30.
 			if (timeToHatch.TotalMinutes >= 10)
 			{
-				minutes = Mathf.FloorToInt((float)timeToHatch.Minutes).ToString();
+				minutes = Mathf.FloorToInt((float)timeToHatch.TotalMinutes).ToString();
 			}
 			else
 			{

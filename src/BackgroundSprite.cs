@@ -100,12 +100,13 @@ public class BackgroundSprite : MonoBehaviour
         else if (repositionWhenOffScreen)
         {
             Vector3 position = transform.position;
-            float bottom = backgroundCamera.ViewportToWorldPoint(new Vector3(0, 0, (position - backgroundCamera.transform.position).z)).y;
+            var zDistance = (position - backgroundCamera.transform.position).z;
+            float bottom = backgroundCamera.ViewportToWorldPoint(new Vector3(0, 0, zDistance)).y;
             // Once the sprite's top (y + height) drops below the view's bottom, it moves to height
             // above the top edge and scrolls in again as the camera climbs.
             if (bottom > position.y + height)
             {
-                var offset = backgroundCamera.ViewportToWorldPoint(new Vector3(0, 1, (position - backgroundCamera.transform.position).z)).y + height;
+                var offset = backgroundCamera.ViewportToWorldPoint(new Vector3(0, 1, zDistance)).y + height;
                 position.y = offset;
                 transform.position = position;
 

@@ -42,15 +42,15 @@ public class AnalyticsManager : Manager
     {
         // Test characters are logged under a separate event name so they stay out of the normal
         // purchase counts.
-        string chatacterParam = "Bought Character";
+        string eventName = "Bought Character";
         if (testCharacter)
         {
-            chatacterParam = "Bought Test Character";
+            eventName = "Bought Test Character";
         }
 
         Dictionary<string, string> flurryParams = new Dictionary<string, string>();
         flurryParams.Add("Character", character);
-        FlurryAnalytics.Instance.LogEventWithParameters(chatacterParam, flurryParams);
+        FlurryAnalytics.Instance.LogEventWithParameters(eventName, flurryParams);
     }
 
     public void BoughtSpecialOffer()

@@ -64,8 +64,8 @@ public class Background : MonoBehaviour
                 // Uses the depth cached by CacheBackground, not the live transform. With -20 and
                 // 70, z 25 gives 0.5, halfway to blendColor; depths outside the range clamp to 0
                 // or 1.
-                var color = Mathf.InverseLerp(minLength, maxLength, coloredSprite.position.z); 
-                coloredSprite.sprite.color = Color.Lerp(unchangedColor, blendColor, color); 
+                var blend = Mathf.InverseLerp(minLength, maxLength, coloredSprite.position.z); 
+                coloredSprite.sprite.color = Color.Lerp(unchangedColor, blendColor, blend); 
             }
 
         }
@@ -141,11 +141,11 @@ public class Background : MonoBehaviour
             else if (!sunMoon)
             {
                 sprites[i].sortingOrder = i + 10;
-                ColoredSprite temp = new ColoredSprite();
-                temp.sprite = sprites[i];
+                ColoredSprite coloredSprite = new ColoredSprite();
+                coloredSprite.sprite = sprites[i];
                 // The tint depth is fixed here; moving the sprite later does not change its tint.
-                temp.position = sprites[i].transform.position;
-                coloredSprites.Add(temp);
+                coloredSprite.position = sprites[i].transform.position;
+                coloredSprites.Add(coloredSprite);
             }
         }
         this.coloredSprites = coloredSprites.ToArray();

@@ -19,7 +19,7 @@ public class BackgroundLights : MonoBehaviour
     {
         var normalizedTime = background.GetNormalizedTime();
         // Lights are on only while the cycle is strictly between 0.35 and 0.6.
-        var enabled = (normalizedTime > 0.35f && normalizedTime < 0.6f);
+        var lightsOn = (normalizedTime > 0.35f && normalizedTime < 0.6f);
         for (int i = 0; i < lightSprites.Length; i++)
         {
             Color color;
@@ -35,21 +35,21 @@ public class BackgroundLights : MonoBehaviour
             }
             color.a = alpha;
             lightSprites[i].color = color;
-            lightSprites[i].enabled = enabled;
+            lightSprites[i].enabled = lightsOn;
         }
     }
 
     void Update()
     {
         var normalizedTime = background.GetNormalizedTime();
-        var enabled = (normalizedTime > 0.35f && normalizedTime < 0.6f);
+        var lightsOn = (normalizedTime > 0.35f && normalizedTime < 0.6f);
         delayTimer -= Time.deltaTime;
         // Each timer expiry brings a single random light up to date, so the lights follow the
         // window gradually, one every timeRandMin to timeRandMax seconds.
         if (delayTimer <= 0)
         {
             var index = UnityEngine.Random.Range(0, lightSprites.Length);
-            lightSprites[index].enabled = enabled;
+            lightSprites[index].enabled = lightsOn;
             delayTimer = UnityEngine.Random.Range(timeRandMin, timeRandMax);
         }
     }

@@ -19,9 +19,9 @@ public class BackgroundParticle : MonoBehaviour {
 	
 	void Update () {
 		ParticleSystem.EmissionModule em = particle.emission;
-		float value = spawnCurve.Evaluate(background.GetNormalizedTime());
+		float curveValue = spawnCurve.Evaluate(background.GetNormalizedTime());
 		// Curve value 0.5 on a base of 40 gives 20 particles per second.
-		em.rateOverTime = new ParticleSystem.MinMaxCurve(spawnValue * value);
+		em.rateOverTime = new ParticleSystem.MinMaxCurve(spawnValue * curveValue);
 	}
 
 	public void CacheParticle() {

@@ -88,13 +88,13 @@ public class LevelManager : Manager
     }
 
     /// <summary>
-    /// The platform whose collider sits on t, or null (the bottom object, walls).
+    /// The platform whose collider sits on colliderTransform, or null (the bottom object, walls).
     /// </summary>
-    public Platform GetPlatform(Transform t)
+    public Platform GetPlatform(Transform colliderTransform)
     {
         for (int i = 0; i < platforms.Count; i++)
         {
-            if (platforms[i].transform == t)
+            if (platforms[i].transform == colliderTransform)
             {
                 return platforms[i];
             }

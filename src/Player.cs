@@ -92,18 +92,18 @@ public class Player : MonoBehaviour {
 
 		// Handling player input
 		touchHold = false;
-		foreach (Touch T in Input.touches) { 
+		foreach (Touch touch in Input.touches) { 
 			// Test for finger lifting
-			if (T.phase == TouchPhase.Ended) {
+			if (touch.phase == TouchPhase.Ended) {
 				touchUp = true;            
 			}
 			// Test for finger lowering
-			if (T.phase == TouchPhase.Began) {
+			if (touch.phase == TouchPhase.Began) {
 				touchDown = true;
 			}
 
 			// Test for finger pressing down
-			if(T.phase == TouchPhase.Stationary || T.phase == TouchPhase.Began || T.phase == TouchPhase.Moved){
+			if(touch.phase == TouchPhase.Stationary || touch.phase == TouchPhase.Began || touch.phase == TouchPhase.Moved){
 				touchHold = true;            
 			}
 		}
@@ -183,9 +183,9 @@ public class Player : MonoBehaviour {
 		if(slowEnoughToLand && !gameOver && isInAir){
 			// The probe starts half a unit below the centre along the player's up axis and reaches
 			// 0.4 further, so it only finds ground right under the feet.
-			Vector2 direction = currentPos - (Vector2)dir * 0.5f;
-			int hit_ = Physics2D.RaycastNonAlloc(direction, -dir, hit, 0.4f);
-			if(hit_ > 0 && !hit[0].collider.gameObject.CompareTag("BottomObject")){
+			Vector2 probeOrigin = currentPos - dir * 0.5f;
+			int hitCount = Physics2D.RaycastNonAlloc(probeOrigin, -dir, hit, 0.4f);
+			if(hitCount > 0 && !hit[0].collider.gameObject.CompareTag("BottomObject")){
 				if(touchUp && !justRessurected){
 					jumpOnLand = true;
 				}
@@ -342,13 +342,13 @@ public class Player : MonoBehaviour {
 		}
 		else {
 			// On land on any other platform parents player to them and checks for landing dust particle and scoring
-			bool cond = transform.position.y >= col.transform.position.y;
+			bool isAbovePlatform = transform.position.y >= col.transform.position.y;
 			// Effects only play for an upright landing, within 25°, with both feet, probed 0.25 to
 			// each side, over ground.
-			if(Vector3.Angle(transform.up, Vector3.up) < 25f && cond){
-				Vector2 direction = playerRigidbody.position + new Vector2(0.25f, -0.5f);
-				Vector2 direction2 = playerRigidbody.position + new Vector2(-0.25f, -0.5f);
-				if(Physics2D.Linecast(direction, direction - Vector2.up) && Physics2D.Linecast(direction2,direction2 - Vector2.up)){
+			if(Vector3.Angle(transform.up, Vector3.up) < 25f && isAbovePlatform){
+				Vector2 rightFootProbe = playerRigidbody.position + new Vector2(0.25f, -0.5f);
+				Vector2 leftFootProbe = playerRigidbody.position + new Vector2(-0.25f, -0.5f);
+				if(Physics2D.Linecast(rightFootProbe, rightFootProbe - Vector2.up) && Physics2D.Linecast(leftFootProbe,leftFootProbe - Vector2.up)){
 					Vector3 pos = new Vector3(playerRigidbody.position.x, col.transform.position.y + 0.2f, transform.position.z);
 					// landTimer and currentPlatform stop a repeat collision on the same platform
 					// from playing dust and sound again.
@@ -373,19 +373,19 @@ public class Player : MonoBehaviour {
 					playerAnimator.Play("Squish", 0, 0f);
 				}
 			}
-			else if(landTimer <= 0f && cond){
+			else if(landTimer <= 0f && isAbovePlatform){
 				landTimer = 0.15f;
 				MasterAudio.PlaySound("sfx_player_ouch");
 			}
 
 			// Cheking if jumped to a platform for score gaining
-			if(cond){
+			if(isAbovePlatform){
 				// The player is parented to the transform the platform returns, which may differ
 				// from the collider's transform.
 				currentPlatform = LevelManager.Instance.GetPlatform(col.transform);
 				if(currentPlatform){
-					Transform t = currentPlatform.PlayerLandedOnPlatform(transform.position, justTeleported);
-					transform.parent = t;
+					Transform anchor = currentPlatform.PlayerLandedOnPlatform(transform.position, justTeleported);
+					transform.parent = anchor;
 					connectedPlatform = col.collider;
 				}
 				// The teleport flag is consumed by the first scoring landing, even when no
@@ -411,8 +411,8 @@ public class Player : MonoBehaviour {
 		if(connectedPlatform != col.collider){
 			currentPlatform = LevelManager.Instance.GetPlatform(col.transform);
 			if(currentPlatform){
-				Transform t = currentPlatform.PlayerLandedOnPlatform(transform.position, justTeleported);
-				transform.parent = t;
+				Transform anchor = currentPlatform.PlayerLandedOnPlatform(transform.position, justTeleported);
+				transform.parent = anchor;
 				connectedPlatform = col.collider;
 			}
 		}
@@ -461,13 +461,13 @@ public class Player : MonoBehaviour {
 
 	private void SetSelectedCharacter(){
 		transform.localScale = Vector3.one;
-		GameManager.Character ch = GameManager.Instance.GetSelectedCharacter(false);
+		GameManager.Character selectedCharacter = GameManager.Instance.GetSelectedCharacter(false);
 		if(character){
 			Destroy(character);
 		}
 		// The previous character is destroyed before its replacement is created, so only one is
 		// ever attached.
-		character = Instantiate(Resources.Load("Characters/" + ch.asset, typeof(GameObject))) as GameObject;
+		character = Instantiate(Resources.Load("Characters/" + selectedCharacter.asset, typeof(GameObject))) as GameObject;
 		character.transform.SetParent(playerAnimator.transform);
 		character.transform.localRotation = Quaternion.identity;
 		character.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);

@@ -29,8 +29,8 @@ public class Powerup_CoinSpawner_Streak : MonoBehaviour {
 				transform.position = Vector3.MoveTowards(transform.position, pos, Time.deltaTime * 15f);
 				// The side drift starts at full randomDirection and shrinks to nothing over 1 s,
 				// bending the path early on. MoveTowards then draws it onto the target.
-				Vector3 newPos = Vector3.Lerp(Vector3.zero, randomDirection, curveTimer);
-				transform.position += newPos * Time.deltaTime;
+				Vector3 drift = Vector3.Lerp(Vector3.zero, randomDirection, curveTimer);
+				transform.position += drift * Time.deltaTime;
 				if(curveTimer > 0f){
 					curveTimer -= Time.deltaTime;
 					if(curveTimer < 0f){

@@ -11,7 +11,7 @@ public class Powerup_StraightLine : Powerup {
 	public ParticleSystem particle;
 	private Transform playerTransform;
 	private Platform[] closestPlatforms;
-	private bool straigthen;
+	private bool straighten;
 	private int currentStraightenIndex;
 	private float timeBetweenInteractions;
 
@@ -24,7 +24,7 @@ public class Powerup_StraightLine : Powerup {
 	}
 
 	public override void OnEnable(){
-		straigthen = false;
+		straighten = false;
 		currentStraightenIndex = 0;
 		timeBetweenInteractions = 0.1f;
 		// Finds the player's transform if it hasn't been found yet
@@ -39,7 +39,7 @@ public class Powerup_StraightLine : Powerup {
 
 	void Update(){
 		CheckIfGameOver();
-		if(straigthen){
+		if(straighten){
 			if(currentStraightenIndex >= straigtenAmount){
 				PoolManager.Instance.DeactivateFromPool(poolObject);
 			}
@@ -75,7 +75,7 @@ public class Powerup_StraightLine : Powerup {
 	{
 		// Asks for one more platform than straigtenAmount, with an extra flag set to true.
 		closestPlatforms = LevelManager.Instance.GetClosestPlatforms(connectedPlatform, straigtenAmount + 1, true);
-		straigthen = true;
+		straighten = true;
 		MasterAudio.PlaySound("sfx_powerup_straightline");
 		particle.Stop();
 		base.Collected ();

@@ -243,8 +243,7 @@ public class AdManager : Manager {
 
         // When no video is available the callback is stored but never called from here; callers
         // should check IsRewardedVideoAvailable.
-        bool videoAvailable = HZIncentivizedAd.IsAvailable();
-        if (videoAvailable)
+        if (HZIncentivizedAd.IsAvailable())
         {
             showingRewardedVideo = true;
             HZIncentivizedAd.Show();
@@ -274,9 +273,7 @@ public class AdManager : Manager {
             return;
         }
 
-        bool interstitialAvail = IsInterstitialAvailable(tag);
-
-        if (interstitialAvail)
+        if (IsInterstitialAvailable(tag))
         {
             // The cooldown restarts only when an ad is actually shown, so calls while nothing is
             // available do not delay the next one.

@@ -106,8 +106,7 @@ public class BackgroundSprite : MonoBehaviour
             // above the top edge and scrolls in again as the camera climbs.
             if (bottom > position.y + height)
             {
-                var offset = backgroundCamera.ViewportToWorldPoint(new Vector3(0, 1, zDistance)).y + height;
-                position.y = offset;
+                position.y = backgroundCamera.ViewportToWorldPoint(new Vector3(0, 1, zDistance)).y + height;
                 transform.position = position;
 
 

@@ -13,8 +13,7 @@ public class ButtonSound : MonoBehaviour
     /// </summary>
     private void Awake()
     {
-        Button btn = GetComponent<Button>();
-        btn.onClick.AddListener(OnClick);
+        GetComponent<Button>().onClick.AddListener(OnClick);
     }
 
     private void OnClick()

@@ -55,8 +55,7 @@ public class CaptureState : MonoBehaviour
 
         if (cameraRect != null)
         {
-            Rect ruleRect = cameraRect.Value;
-            currentCamera.pixelRect = ruleRect;
+            currentCamera.pixelRect = cameraRect.Value;
         }
 
         if (state == State.disabled)

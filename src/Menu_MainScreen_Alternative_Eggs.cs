@@ -179,7 +179,7 @@ public class Menu_MainScreen_Alternative_Eggs : Menu_MainScreen_Alternative
                     else
                     {
                         // Pads to two digits, e.g. 5 minutes 7 seconds becomes "05:07".
-                        minutesText = "0" + Mathf.FloorToInt((float)remainingTime.Minutes).ToString();
+                        minutesText = "0" + Mathf.FloorToInt(remainingTime.Minutes).ToString();
                     }
 
                     string secondsText;

@@ -23,8 +23,7 @@ public class ParticleAttractor : MonoBehaviour
 
         for (int i = 0; i < count; i++)
         {
-            Vector3 newPos = Vector3.MoveTowards(particles[i].position, pointPosition, power * Time.deltaTime);
-            particles[i].position = newPos;
+            particles[i].position = Vector3.MoveTowards(particles[i].position, pointPosition, power * Time.deltaTime);
 
             // Within 0.1 units in XY, the particle dies and killParticle plays.
             if (Vector2.Distance(particles[i].position, pointPosition) < 0.1f)

@@ -53,8 +53,7 @@ public class Popup_Achievement_Entry : MonoBehaviour
         // progress is used directly as fill amount, 0 to 1.
         progress.fillAmount = (float)achievement.progress;
 
-        Sprite iconSprite = Resources.Load<Sprite>(spritePath);
-        icon.overrideSprite = iconSprite;
+        icon.overrideSprite = Resources.Load<Sprite>(spritePath);
     }
 
     public void UnloadImage()
@@ -94,7 +93,7 @@ public class Popup_Achievements : Popup
         Transform parent = entryTemplate.transform.parent;
         for (int i = 0; i < amount; i++)
         {
-            Popup_Achievement_Entry entry = Instantiate(entryTemplate) as Popup_Achievement_Entry;
+            Popup_Achievement_Entry entry = Instantiate(entryTemplate);
             entry.transform.SetParent(parent);
             entry.transform.localScale = Vector3.one;
 

@@ -23,7 +23,7 @@ public class Popup_BeatFriends : Popup
         {
             // Clones go beside the template in the popup; they are tracked in entries so OnDisable
             // can destroy them.
-            Popup_BeatFriends_Entry entry = Instantiate(entryTemplate) as Popup_BeatFriends_Entry;
+            Popup_BeatFriends_Entry entry = Instantiate(entryTemplate);
             entry.transform.SetParent(entryTemplate.transform.parent, false);
 
             Texture friendImage = null;

@@ -46,8 +46,7 @@ public class Powerup : MonoBehaviour {
 	// Player jumps to locked platform and collides with
 	void OnTriggerEnter2D (Collider2D col) {
 		if(col.CompareTag("Player") && !collected){
-			Vector3 pos = col.transform.position;
-			if(connectedPlatform.IsInsidePlatform(pos)){
+			if(connectedPlatform.IsInsidePlatform(col.transform.position)){
 				Collected();
 			}
 		}

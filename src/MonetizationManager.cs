@@ -384,7 +384,7 @@ public class MonetizationManager : Manager
     /// This is not random. It is true on every plays-th round, including round 0, so these entries
     /// come back on a fixed cycle.
     /// </summary>
-    private bool GetPlayCountRandom(int plays)
+    private bool IsPlayCountMultipleOf(int plays)
     {
         return playCount % plays == 0;
     }
@@ -434,7 +434,7 @@ public class MonetizationManager : Manager
         }
         else if (entryId == "RATE_GAME")
         {
-            if (!hasRatedGameVersion && GetPlayCountRandom(3) && sessionCount > 1)
+            if (!hasRatedGameVersion && IsPlayCountMultipleOf(3) && sessionCount > 1)
             {
                 entryId = "RATE_GAME";
             }
@@ -479,7 +479,7 @@ public class MonetizationManager : Manager
         }
         else if (entryId == "LOGIN_WITH_FACEBOOK")
         {
-            if (!hasLoggedInToFacebook && GetPlayCountRandom(3) && sessionCount > 1 )
+            if (!hasLoggedInToFacebook && IsPlayCountMultipleOf(3) && sessionCount > 1 )
             {
                 entryId = "LOGIN_WITH_FACEBOOK";
             }
@@ -490,7 +490,7 @@ public class MonetizationManager : Manager
         }
         else if (entryId == "FOLLOW_US")
         {
-            if (!hasFollowedUs && sessionCount > 1 && GetPlayCountRandom(4) && sessionCount > 1)
+            if (!hasFollowedUs && sessionCount > 1 && IsPlayCountMultipleOf(4) && sessionCount > 1)
             {
                 entryId = "FOLLOW_US";
             }
@@ -501,7 +501,7 @@ public class MonetizationManager : Manager
         }
         else if (entryId == "INVITE_FRIENDS")
         {
-            if (sessionCount >= 3 && !hasInvitedFriends && GetPlayCountRandom(3) && sessionCount > 1 && GameManager.Instance.IsAnyInviteServiceAvailable())
+            if (sessionCount >= 3 && !hasInvitedFriends && IsPlayCountMultipleOf(3) && sessionCount > 1 && GameManager.Instance.IsAnyInviteServiceAvailable())
             {
                 entryId = "INVITE_FRIENDS";
             }
@@ -753,7 +753,7 @@ public class MonetizationManager : Manager
         TimeSpan span = new DateTime(egg.purchaseTime).AddMinutes(hatchTime - skipTime) - DateTime.Now;
         if (span.TotalSeconds <= 0)
         {
-            return(new TimeSpan(0));
+            return(TimeSpan.Zero);
         }
         return(span);
     }
@@ -1052,14 +1052,13 @@ public class MonetizationManager : Manager
         cannon.hasUsedCannon = CloudManager.Instance.LoadBool("monetization=hasUsedCannon", true);
         for (int i = 0; i < eggSlots.Length; i++) 
         {
-            int b = i;
-            eggSlots[i].purchaseTime = CloudManager.Instance.LoadLong("monetization=egg" + b + "purchaseTime", true);
-            eggSlots[i].eggsBought = CloudManager.Instance.LoadInt("monetization=egg" + b + "eggsBought", true);
-            eggSlots[i].eggsHatched = CloudManager.Instance.LoadInt("monetization=egg" + b + "eggsHatched", true);
-            eggSlots[i].skipMinutesEarned = CloudManager.Instance.LoadInt("monetization=egg" + b + "skipMinutesEarned", true);
-            eggSlots[i].skipMinutesUsed = CloudManager.Instance.LoadInt("monetization=egg" + b + "skipMinutesUsed", true);
-            eggSlots[i].eggTypeBought = CloudManager.Instance.LoadInt("monetization=egg" + b + "eggTypeBought", true);
-            eggSlots[i].eggTypeUsed = CloudManager.Instance.LoadInt("monetization=egg" + b + "eggTypeUsed", true);
+            eggSlots[i].purchaseTime = CloudManager.Instance.LoadLong("monetization=egg" + i + "purchaseTime", true);
+            eggSlots[i].eggsBought = CloudManager.Instance.LoadInt("monetization=egg" + i + "eggsBought", true);
+            eggSlots[i].eggsHatched = CloudManager.Instance.LoadInt("monetization=egg" + i + "eggsHatched", true);
+            eggSlots[i].skipMinutesEarned = CloudManager.Instance.LoadInt("monetization=egg" + i + "skipMinutesEarned", true);
+            eggSlots[i].skipMinutesUsed = CloudManager.Instance.LoadInt("monetization=egg" + i + "skipMinutesUsed", true);
+            eggSlots[i].eggTypeBought = CloudManager.Instance.LoadInt("monetization=egg" + i + "eggTypeBought", true);
+            eggSlots[i].eggTypeUsed = CloudManager.Instance.LoadInt("monetization=egg" + i + "eggTypeUsed", true);
             // The type comes from the counters, checked against the wait clamp, and is finally
             // cleared when nothing is left unhatched.
             eggSlots[i].eggType = (MonetizationManager.EggType)(eggSlots[i].eggTypeBought - eggSlots[i].eggTypeUsed);

@@ -18,20 +18,19 @@ public class CameraAim : MonoBehaviour
     void Start()
     {
         // Read before the size changes, to measure how far the bottom edge moves.
-        float bottomSreen = cam.ViewportToWorldPoint(new Vector3(0.5f, 0, 0f)).y;
+        float bottomScreen = cam.ViewportToWorldPoint(new Vector3(0.5f, 0, 0f)).y;
         float currentRatio = cam.orthographicSize / 0.75f;
         // For size 5 on a 9:16 screen: 5 / 0.75 = 6.67, 6.67 * 0.5625 = 3.75, offset 1.25, new
         // size 6.25. At a 0.75 aspect the offset is 0.
-        float offsetY = cam.orthographicSize-(currentRatio*((float)Screen.width/(float)Screen.height));
+        float offsetY = cam.orthographicSize-(currentRatio*((float)Screen.width/Screen.height));
         cam.orthographicSize += offsetY;
 
-        resolutionOffsetY = (bottomSreen - cam.ViewportToWorldPoint(new Vector3(0.5f, 0, 0f)).y) * UIManager.Instance.scaleFactor*0.6f;
+        resolutionOffsetY = (bottomScreen - cam.ViewportToWorldPoint(new Vector3(0.5f, 0, 0f)).y) * UIManager.Instance.scaleFactor*0.6f;
         cam.transform.localPosition = new Vector3(0, resolutionOffsetY, 0);
 
         startPos = transform.position;
         // Places the trigger half the view height below this transform.
-        var pos = new Vector3(0, -cam.orthographicSize, 0f);
-        triggerTransform.localPosition = pos;
+        triggerTransform.localPosition = new Vector3(0, -cam.orthographicSize, 0f);
     }
 
     void Update()
@@ -110,8 +109,7 @@ public class CameraAim : MonoBehaviour
     /// </summary>
     public void MoveToResurrectPlatform(Vector3 platformPos)
     {
-        var position = new Vector3(transform.position.x, platformPos.y, transform.position.z);
-        transform.position = position;
+        transform.position = new Vector3(transform.position.x, platformPos.y, transform.position.z);
     }
 
     public void Restart()

@@ -45,11 +45,10 @@ public class Popup_ShareGif : Popup {
 		// so only the copies remain.
 		for (int i = 0; i < 25; i++)
 		{
-			Transform newDot = (Transform)Object.Instantiate (dotTemplate.transform.parent);
+			Transform newDot = Object.Instantiate (dotTemplate.transform.parent);
 			newDot.SetParent(dotParent);
 			newDot.transform.localScale = Vector3.one;
-			Image image = newDot.FindChild("Fill").GetComponent<Image>();
-			dots.Add(image);
+			dots.Add(newDot.FindChild("Fill").GetComponent<Image>());
 		}
 		Destroy (dotTemplate.transform.parent.gameObject);
 	}
@@ -96,17 +95,17 @@ public class Popup_ShareGif : Popup {
 
 		if (saving)
 		{
-			float percentage = Recorder.Instance.GetProgress();
+			float progress = Recorder.Instance.GetProgress();
 			if (processing)
 			{
 				// While pre-processing, the dots stay empty regardless of recorder progress.
-				percentage = 0f;
+				progress = 0f;
 			}
 			for (int i = 0; i < dots.Count; i++)
 			{
 				// The dot fill rises in sequence: at 40% progress, 10 of 25 dots, dots 0 to 9 are
 				// full, dot 10 is 0 and the later ones go below 0.
-				dots[i].fillAmount = (percentage * (float)dots.Count) - (float)i;
+				dots[i].fillAmount = (progress * dots.Count) - i;
 			}
 		}
 		if (loadingAnimator.isInitialized)

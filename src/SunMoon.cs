@@ -21,27 +21,24 @@ public class SunMoon : MonoBehaviour
         {
             // With from 0 and to 90, an angle of 45 gives 0.5 either way; inverted, an angle of 0
             // gives scale 2 and an angle of 90 gives scale 1.
-            float num = Mathf.InverseLerp(this.to, this.from, this.angle);
-            Vector3 lhs = new Vector3(num, num, num);
-            this.transform.localScale = lhs + new Vector3(1f, 1f, 1f);
+            float invertedProgress = Mathf.InverseLerp(this.to, this.from, this.angle);
+            this.transform.localScale = new Vector3(invertedProgress, invertedProgress, invertedProgress) + Vector3.one;
         }
         else
         {
-            float t = Mathf.InverseLerp(this.from, this.to, this.angle);
-            Vector3 lhs2 = new Vector3(t, t, t);
-            this.transform.localScale = lhs2 + new Vector3(1f, 1f, 1f);
+            float progress = Mathf.InverseLerp(this.from, this.to, this.angle);
+            this.transform.localScale = new Vector3(progress, progress, progress) + Vector3.one;
         }
         if (this.tintAlpha)
         {
             // The alpha always follows the non-inverted direction: fully opaque at from,
             // transparent at to. The current alpha is ignored because both ends are overwritten.
-            float t2 = Mathf.InverseLerp(this.from, this.to, this.angle);
-            Color a = this.sprite.color;
-            Color b = this.sprite.color;
-            b.a = 0f;
-            a.a = 1f;
-            Color color = Color.Lerp(a, b, t2);
-            this.sprite.color = color;
+            float fadeProgress = Mathf.InverseLerp(this.from, this.to, this.angle);
+            Color opaque = this.sprite.color;
+            Color transparent = this.sprite.color;
+            transparent.a = 0f;
+            opaque.a = 1f;
+            this.sprite.color = Color.Lerp(opaque, transparent, fadeProgress);
         }
     }
 

@@ -1,4 +1,4 @@
-// Declares the namespaces the first commit's files name in using directives but take no type from.
+// Declares the namespaces the scripts name in using directives but take no type from.
 namespace BeldaRia
 {
     internal class BeldaRiaNamespace

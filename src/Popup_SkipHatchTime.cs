@@ -56,7 +56,7 @@ public class Popup_SkipHatchTime : Popup {
 			}
 			else
 			{
-				minutes = "0" + Mathf.FloorToInt((float)timeToHatch.Minutes).ToString();
+				minutes = "0" + Mathf.FloorToInt(timeToHatch.Minutes).ToString();
 			}
 			if (timeToHatch.Seconds >= 10)
 			{
@@ -92,8 +92,7 @@ public class Popup_SkipHatchTime : Popup {
 
 	public void OnClickDiamonds ()
 	{
-		// On failure the options popup is replaced by the diamond shop, with this popup pushed
-		// back in.
+		// On failure the diamond shop replaces this popup, which is queued to come back after it.
 		if (!GameManager.Instance.ChangeDiamonds(-MonetizationManager.Instance.diamondSkipCost, true))
 		{
             PopOut();

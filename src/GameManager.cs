@@ -105,7 +105,8 @@ public class GameManager : Manager
         selectedCharacterId = CloudManager.Instance.LoadString("game=selectedCharacter", true);
         // A first session has nothing saved and starts with the first character, as does a
         // session after a trial whose character is still locked.
-        if (GetCharacter(selectedCharacterId) == null || !GetCharacter(selectedCharacterId).isUnlocked)
+        Character savedCharacter = GetCharacter(selectedCharacterId);
+        if (savedCharacter == null || !savedCharacter.isUnlocked)
         {
             selectedCharacterId = characters[0].id;
         }
